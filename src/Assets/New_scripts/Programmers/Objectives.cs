@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Objective : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

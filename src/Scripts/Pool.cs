@@ -1,0 +1,85 @@
+using UnityEngine;
+
+public class Pool : MonoBehaviour {
+	public bool isDontCreate_in_Awake;
+	[Header("в этом порядке должен быть массив с префабов!!!")]
+	public Type_pick_Obj type;
+	public System.Collections.Generic.List<main_pool> pool;
+	void Awake () {
+		initialize();
+	}
+	public void initialize(){
+		if(!isDontCreate_in_Awake){
+			for(int i=0;i<pool.Count;i++){
+				if(pool[i].prefab){
+					pool[i].objects=new System.Collections.Generic.List<GameObject>();
+					if(pool[i].count_in_pool==0){
+						pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+						pool[i].objects[0].SetActive(false);
+						
+					}else{
+						for(int j=0;j<pool[i].count_in_pool;j++){
+							pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+							pool[i].objects[j].SetActive(false);
+						}
+					}
+				}else{
+					Debug.LogError("Please enter prefab in "+gameObject.name+"/Pool scr/pool/element_"+i+"/Prefab");
+				}
+			}
+		}
+	}
+	public GameObject Instantiate_obj (string name_prefab) {
+		bool isInstantChoice=false;
+		int num=-1;
+		int pool_num=-1;
+		for(int i=0;i<pool.Count;i++){
+			for(int j=0;j<pool[i].names.Length;j++){
+				if(pool[i].names[j]==name_prefab){
+					num=i;break;
+				}
+				if(num>=0){
+					break;
+				}
+			}
+		}
+		if(num>=0){
+			if(pool[num].count_in_pool==0){
+				isInstantChoice=true;
+				pool_num=0;
+			}else{
+				for(int i=0;i<pool[num].objects.Count;i++){
+					if(pool[num].objects[i]==null){
+						pool[num].objects[i]=Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity)as GameObject;
+						pool[num].objects[i].SetActive(false);
+					}
+					if(!pool[num].objects[i].activeSelf){
+						pool[num].objects[i].SetActive(true);
+						pool[num].objects[i].transform.position=Vector3.zero;
+						isInstantChoice=true;
+						pool_num=i;
+						break;
+					}
+				}
+			}
+			if(!isInstantChoice){
+				pool[num].objects.Add(Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+				pool_num=pool[num].objects.Count-1;
+				Debug.Log("Instantiate object");
+			}
+		}
+		if(num==-1){
+			Debug.LogError("Please enter pool for this object '"+name_prefab+"' in "+gameObject.name+"/Pool scr/pool");
+			return null;
+		}
+		return pool[num].objects[pool_num];
+	}
+}
+[System.Serializable]
+public class main_pool{
+	public string inspector_name;
+	public string[] names;
+	public GameObject prefab;
+	[Tooltip("Если указать 0 - то создасться 1 обьект, и больше пулл не будет слздавать их, будет юзать только его")]public int count_in_pool;
+	public System.Collections.Generic.List<GameObject> objects;
+}
