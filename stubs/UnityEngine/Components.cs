@@ -170,6 +170,24 @@ namespace UnityEngine
 		public Transform GetBoneTransform(HumanBodyBones b) => transform;
 	}
 
+	// the legacy animation component: records the clip played
+	public class Animation : Behaviour
+	{
+		public string playing { get; private set; }
+		public bool isPlaying => playing != null;
+		public bool Play(string clip) { playing = clip; return true; }
+		public void Stop() { playing = null; }
+	}
+
+	// Unity 5 kept the navigation agent in UnityEngine: it holds its destination, it moves nothing
+	public class NavMeshAgent : Behaviour
+	{
+		public Vector3 destination { get; set; }
+		public float speed { get; set; } = 3.5f;
+		public bool isStopped { get; set; }
+		public bool SetDestination(Vector3 target) { destination = target; return true; }
+	}
+
 	public class AudioListener : Behaviour { public static float volume { get; set; } = 1; }
 
 	public class AudioSource : Behaviour
@@ -182,6 +200,7 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public float spatialBlend { get; set; }
+		public float dopplerLevel { get; set; } = 1;
 		public bool isPlaying { get; private set; }
 		/// <summary>Every clip started, in order.</summary>
 		public readonly List<AudioClip> playedClips = new List<AudioClip>();
@@ -211,6 +230,7 @@ namespace UnityEngine
 		public Color backgroundColor { get; set; }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+		public float[] layerCullDistances { get; set; } = new float[32];
 		public float aspect => (float)Screen.width / Screen.height;
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;

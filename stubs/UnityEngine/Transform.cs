@@ -152,6 +152,7 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);

@@ -46,7 +46,7 @@ public class Billing : MonoBehaviour {
 		OpenIAB.mapSku(SKU_money_400k,       OpenIAB_Android.STORE_GOOGLE, SKU_money_400k);
 		OpenIAB.mapSku(SKU_money_1000k,       OpenIAB_Android.STORE_GOOGLE, SKU_money_1000k);
 		
-		Options options = new Options();
+		OnePF.Options options = new OnePF.Options();
 		options.storeKeys.Add(OpenIAB_Android.STORE_GOOGLE, googleKey);
 		//Init OpenIAB
 		OpenIAB.init(options);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class LookAt_Rotation
     {
-    public static void Rotation (Transform me, Transform target, float speed) 
+    public static void Rotation (Transform me, Transform target, float speed = 0) 
     {
 
         if (speed == 0) 

@@ -121,7 +121,7 @@ public class Mission_Message
     }
 
 
-    public void SendMessage_text(bool isFinish, MonoBehaviour t_MonoBehaviour, int t_money, bool isTalk)
+    public void SendMessage_text(bool isFinish, MonoBehaviour t_MonoBehaviour, int t_money = 0, bool isTalk = false)
     {
         if (!isInitialized)
         {

@@ -127,7 +127,7 @@ namespace UnityEngine.UI
 		public void StopMovement() { velocity = Vector2.zero; }
 	}
 
-	public class LayoutGroup : UIBehaviour { }
+	public class LayoutGroup : UIBehaviour { public RectOffset padding { get; set; } = new RectOffset(); }
 	public class GridLayoutGroup : LayoutGroup
 	{
 		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
@@ -145,6 +145,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+	public class RectOffset { public int left, right, top, bottom; }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public class Canvas : Behaviour

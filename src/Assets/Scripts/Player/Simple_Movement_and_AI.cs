@@ -157,7 +157,7 @@ public class Simple_Movement_AI : MonoBehaviour
 
     }
     //if Target == null -> speed move = 0
-    public void Move_transition(Transform _target_move)
+    public void Move_transition(Transform _target_move = null)
     {
         if (!anim)
         {
