@@ -41,6 +41,25 @@ namespace Host
 			menu.Button_enter(-1);
 			Engine.Frames(3);
 			Console.WriteLine("Build index now: " + Application.loadedLevel);
+
+			var ui = Camera.main.GetComponent<UI_element>();
+			for (int minute = 0; minute < 120; minute++)
+			{
+				Engine.Run(1);
+				if (ui.panel_congratulation.gameObject.activeSelf && ui.button_congratulation_ok.gameObject.activeSelf)
+				{
+					Console.WriteLine("  Congratulation: " + ui.driving_licence_sources.text_cong_des.text);
+					ui.Button_ok_cong();
+				}
+			}
+			var objectives = Camera.main.GetComponent<GameUI>().scr_Objectives_manager;
+			Console.WriteLine("== The city after two game hours");
+			Console.WriteLine("  Money: " + ui.text_player_money.text + "  Clock: " + ui.text_time_world.text);
+			Console.WriteLine("  Needs: hunger " + objectives.needs.image_hungry.fillAmount.ToString("F2") + ", energy " + objectives.needs.image_energy.fillAmount.ToString("F2") + ", mood " + objectives.needs.image_mood.fillAmount.ToString("F2"));
+			foreach (var aim in objectives.aim_sources)
+				if (aim.image_aims.enabled) Console.WriteLine("  Aim: " + aim.aim_description.text);
+			Console.WriteLine("  Dream: " + objectives.dream_manager.text_description.text);
+			Console.WriteLine("Errors logged: " + Engine.Errors.Count);
 			return 0;
 		}
 

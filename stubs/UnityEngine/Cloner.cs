@@ -88,6 +88,27 @@ namespace UnityEngine
 			return fieldCache[t] = list.ToArray();
 		}
 
+		// Unity's serializer never leaves a script's serialized field null: "" for a string, an empty
+		// array or list, a new instance of a [Serializable] class (to a depth of 7)
+		internal static void InitSerialized(object o, int depth = 0)
+		{
+			if (depth > 7) return;
+			foreach (FieldInfo fi in Fields(o.GetType()))
+			{
+				if (fi.DeclaringType.Assembly == typeof(Object).Assembly || fi.GetValue(o) != null) continue;
+				Type t = fi.FieldType;
+				if (t == typeof(string)) fi.SetValue(o, "");
+				else if (t.IsArray) fi.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) fi.SetValue(o, Activator.CreateInstance(t));
+				else if (t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+				{
+					object v = Activator.CreateInstance(t);
+					fi.SetValue(o, v);
+					InitSerialized(v, depth + 1);
+				}
+			}
+		}
+
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
 			foreach (FieldInfo fi in Fields(src.GetType())) fi.SetValue(dst, CopyValue(fi.GetValue(src), map));

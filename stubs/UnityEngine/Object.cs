@@ -123,6 +123,7 @@ namespace UnityEngine
 				return tr;
 			}
 			var c = (Component)Activator.CreateInstance(t, true);
+			if (t.Assembly != typeof(Component).Assembly) Cloner.InitSerialized(c);
 			c.gameObject = this;
 			components.Add(c);
 			Engine.ComponentAdded(c);

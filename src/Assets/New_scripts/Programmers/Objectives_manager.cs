@@ -268,7 +268,7 @@ public class Objectives_manager : MonoBehaviour{
 	private IEnumerator disable_animator_aim (int number_aim) 
 	{
 		yield return new WaitForSeconds(4.0f);
-		aim_sources[cur_aim_disable].anim_effects.Play("Null");
+		aim_sources[number_aim].anim_effects.Play("Null");
 		aim_sources[number_aim].anim_effects.enabled = false;
 		aim_sources[number_aim].anim_effects.GetComponent<AudioSource>().enabled = false;
 
@@ -310,7 +310,7 @@ public class Objectives_manager : MonoBehaviour{
 			System.Collections.Generic.List<int> counterExp_notHave = new System.Collections.Generic.List<int>();
 			for(int i=0; i<scr_GameUI.phone_work_info_elements.Length;i++)
 			{
-				if(PlayerPrefs.GetInt(scr_GameUI.phone_work_info_elements[i].pprefs_key_job+"exp")==0 & PlayerPrefs.GetInt(scr_GameUI.phone_work_info_elements[i].pprefs_key_job+"lvl")==0)
+				if(PlayerPrefs.GetFloat(scr_GameUI.phone_work_info_elements[i].pprefs_key_job+"exp")==0 & PlayerPrefs.GetInt(scr_GameUI.phone_work_info_elements[i].pprefs_key_job+"lvl")==0)
 				{
 					counterExp_notHave.Add(i);
 				}
@@ -327,7 +327,7 @@ public class Objectives_manager : MonoBehaviour{
 			if(variant==0)
 			{
 				next_aims[1].id_array_aim   = 1;
-				next_aims[1].id_element_aim = UnityEngine.Random.Range(0, counterExp_have.Count)+1;
+				next_aims[1].id_element_aim = (counterExp_have.Count>0 ? counterExp_have[UnityEngine.Random.Range(0, counterExp_have.Count)] : 0)+1;
 			}
 			else if(variant==1)
 			{
