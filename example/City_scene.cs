@@ -80,6 +80,10 @@ namespace Host
 			message.AddComponent<Animator>();
 			ui.text_message = Text("text_message", message);
 			ui.text_time_world = Text("text_time_world", hud);
+			var talking = Ui("Panel_talking", hud, false);
+			ui.text_talking = Text("text_talking", talking);
+			Text("text_skip", Ui("Button_skip", talking));
+			Add<Image>("image_talker", talking);
 			var congratulation = Ui("panel_congratulation", canvas, false);
 			ui.panel_congratulation = congratulation.GetComponent<RectTransform>();
 			ui.button_congratulation_ok = Add<Button>("button_congratulation_ok", congratulation);
@@ -89,7 +93,13 @@ namespace Host
 			ui.driving_licence_sources.my_licences = new Text[3];
 			ui.driving_licence_sources.cong_licences = new Text[3];
 			ui.localization_modules = new[] { Module("Not_enough_money"), Module("New_job"), Module("New_mission"), Module("Promotion"), Module("You_bought"), Module("New_licence") };
-			ui.warps = new[] { Warp("Warp_Pizzeria", new Vector3(30, 0, 10)), Warp("Warp_Hotel", new Vector3(-40, 0, 25)), Warp("Warp_Driving_school", new Vector3(10, 0, -50)), Warp("Warp_Home", new Vector3(-20, 0, -30)) };
+			// the building entrances, in the order the game names them: 0 pizzeria, 3 driving school, 4 hotel (map marker 4), 6 the dealer
+			ui.warps = new[]
+			{
+				Warp("Warp_Pizzeria", new Vector3(30, 0, 10)), Warp("Warp_Home", new Vector3(-20, 0, -30)), Warp("Warp_Clothes_shop", new Vector3(45, 0, -15)),
+				Warp("Warp_Driving_school", new Vector3(10, 0, -50)), Warp("Warp_Hotel", new Vector3(-40, 0, 25)), Warp("Warp_Garage", new Vector3(-55, 0, -5)),
+				Warp("Warp_Dealer", new Vector3(60, 0, 40)),
+			};
 			ui.layer_masks = new LayerMask[] { -1, ~(1 << 9) };
 			ui.tut_radar_objects = new Transform[3];
 			ui.skidmarks = Obj("Skidmarks").AddComponent<Skidmarks>();
