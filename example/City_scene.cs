@@ -90,7 +90,6 @@ namespace Host
 			var licence_card = Ui("Panel_licence_card", congratulation);
 			ui.driving_licence_sources.anim_driving_licence_cong = Add<Animator>("anim_driving_licence_cong", licence_card);
 			ui.driving_licence_sources.anim_driving_licence_cong.gameObject.SetActive(false);
-			ui.driving_licence_sources.my_licences = new Text[3];
 			ui.driving_licence_sources.cong_licences = new Text[3];
 			ui.localization_modules = new[] { Module("Not_enough_money"), Module("New_job"), Module("New_mission"), Module("Promotion"), Module("You_bought"), Module("New_licence") };
 			// the building entrances, in the order the game names them: 0 pizzeria, 3 driving school, 4 hotel (map marker 4), 6 the dealer
@@ -100,6 +99,7 @@ namespace Host
 				Warp("Warp_Driving_school", new Vector3(10, 0, -50)), Warp("Warp_Hotel", new Vector3(-40, 0, 25)), Warp("Warp_Garage", new Vector3(-55, 0, -5)),
 				Warp("Warp_Dealer", new Vector3(60, 0, 40)),
 			};
+			Buildings.Build(ui.warps);
 			ui.layer_masks = new LayerMask[] { -1, ~(1 << 9) };
 			ui.tut_radar_objects = new Transform[3];
 			ui.skidmarks = Obj("Skidmarks").AddComponent<Skidmarks>();
@@ -140,13 +140,20 @@ namespace Host
 			game_ui.scr_App_SMS = Sms(game_ui.panels.phone_sms, hud);
 			game_ui.scr_Map_manager = Map(game_ui.panels.phone_map, ui.warps);
 			game_ui.scr_Objectives_manager = Objectives(game_ui.panels.miniMap, congratulation);
+			Phone.Build(ui, game_ui);
+			Shops.Build(camera, hud, game_ui.panels.phone_bank);
 
 			var traffic = Obj("Traffic");
 			traffic.AddComponent<TSTrafficSpawner>();
 			traffic.AddComponent<Options_loader>();
+			Garbage_job.Build();
+			Builder_job.Build(player);
+			Apartment.Register();
+			Minigames.Register();
+			Living_city.Build(player, car, hud);
 		}
 
-		static GameObject Scooter(Vector3 position)
+		public static GameObject Scooter(Vector3 position)
 		{
 			var scooter = Obj("Scooter");
 			scooter.transform.position = position;
@@ -168,7 +175,9 @@ namespace Host
 			car.transform.position = position;
 			car.AddComponent<Rigidbody>();
 			car.AddComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4.5f);
-			car.AddComponent<VehicleControl>();
+			var control = car.AddComponent<VehicleControl>();
+			control.carSounds.openDoor = car.AddComponent<AudioSource>();
+			control.carSounds.closeDoor = car.AddComponent<AudioSource>();
 			var parts = car.AddComponent<CarComponents>();
 			parts.handleTrigger = Obj("Handle_trigger", car).transform;
 			parts.handleTrigger.localPosition = new Vector3(-1.3f, 0, 0.5f);
@@ -177,6 +186,8 @@ namespace Host
 			parts.getIn_trigger = parts.handleTrigger_right;
 			parts.sitPoint = Obj("Sit_point", car).transform;
 			parts.sitPoint_right = Obj("Sit_point_right", car).transform;
+			parts.sitPoint.localPosition = new Vector3(-0.4f, 0.5f, 0);
+			parts.sitPoint_right.localPosition = new Vector3(0.4f, 0.5f, 0);
 			parts.camera_get_in_left = Obj("Camera_get_in_left", car).transform;
 			parts.material_car = Resources.Load<Material>("Materials/car");
 			parts.path_points = new Transform[0];
@@ -277,12 +288,14 @@ namespace Host
 
 		static Map_manager Map(GameObject panel, Radar_target[] targets)
 		{
-			var map = Ui("Map_legend", panel).AddComponent<Map_manager>();
+			// on an object active from the start: its Start pins the places saved in map_status_<i>
+			var map = Obj("Map_manager").AddComponent<Map_manager>();
+			var legend = Ui("Map_legend", panel);
 			map.ratar_targets = targets;
 			map.toggles = new Toggle[targets.Length];
 			map.icons = new Image[targets.Length];
-			map.localization_module = new[] { Module("Map_legend") };
-			Fill(map, map.gameObject);
+			map.localization_module = new[] { Module("Map_legend", Text("text_map_legend", legend)) };
+			Fill(map, legend);
 			return map;
 		}
 
@@ -336,6 +349,6 @@ namespace Host
 		}
 
 		/// <summary>The camera's pool: what the jobs take from it by name.</summary>
-		public static List<main_pool> Pool_entries() => new List<main_pool>();
+		public static List<main_pool> Pool_entries() => new List<main_pool>(Builder_job.Pool_entries()) { Garbage_job.Arrows() };
 	}
 }

@@ -145,7 +145,7 @@ public class Breaking_scroll_lock : MonoBehaviour
 
         if (rotation_scrolls[cur_scroll] < 0) rotation_scrolls[cur_scroll] = 360 + rotation_scrolls[cur_scroll];
         if (rotation_scrolls[cur_scroll] >= 360) rotation_scrolls[cur_scroll] = rotation_scrolls[cur_scroll] - 360;
-        scroll_locks[cur_scroll].localRotation = Quaternion.Euler(scroll_locks[cur_scroll].localRotation.x, rotation_scrolls[cur_scroll], scroll_locks[cur_scroll].localRotation.z);
+        scroll_locks[cur_scroll].localRotation = Quaternion.Euler(scroll_locks[cur_scroll].localEulerAngles.x, rotation_scrolls[cur_scroll], scroll_locks[cur_scroll].localEulerAngles.z);
         scroll_codes_change[cur_scroll] = (int)(rotation_scrolls[cur_scroll] / 14.4f);
         text_codes[cur_scroll].text = string.Empty + scroll_codes_change[cur_scroll];
 

@@ -42,7 +42,6 @@ public class Builder_LvL_1_3 : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		isTutorial = PlayerPrefs.GetInt ("build_tutorial_2") == 1 ? false : true;
 		camera_manager.Initialization (message_manager,this);
 	}
 	
@@ -553,6 +552,7 @@ public class Builder_LvL_1_3 : MonoBehaviour {
 	}
 
 	void Initialization(){
+		isTutorial = PlayerPrefs.GetInt ("build_tutorial_2") == 1 ? false : true;
 		scr_Build_info.Enable_Components(true);
 		
 		scr_IK_Manager = scr_Build_info.player.GetComponent<IK_Manager>();
@@ -566,6 +566,7 @@ public class Builder_LvL_1_3 : MonoBehaviour {
 		generator.Stop_generator ();
 
 		concrete_Mixer = scr_Build_info.concrete_Mixers[0];
+		concrete_Mixer.tag = "Stock";
 
 		scr_Build_info.stocks.wood [0].Enable_obj (Random.Range (4, 8));
 		scr_Build_info.stocks.canisters [0].Enable_obj (Random.Range (4, 8));

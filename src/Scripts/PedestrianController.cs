@@ -35,6 +35,9 @@ public class PedestrianController : MonoBehaviour
 			add_damage=false;
 			my_transform.rotation=Quaternion.Euler(0f,0f,0f);
 			isCanMove=true;
+			TSTrafficAI trafficAI=GetComponent<TSTrafficAI>();
+			trafficAI.OnUpdateAI+=OnAIUpdate;
+			trafficAI.UpdateCarSpeed+=UpdateSpeed;
 		}
 		
 		private void UpdateSpeed(out float carSpeed)

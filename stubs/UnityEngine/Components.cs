@@ -161,12 +161,15 @@ namespace UnityEngine
 		public void SetIKPositionWeight(AvatarIKGoal g, float w) { }
 		public void SetIKRotationWeight(AvatarIKGoal g, float w) { }
 		public Vector3 GetIKPosition(AvatarIKGoal g) => ikPositions.TryGetValue(g, out Vector3 p) ? p : transform.position;
-		public void SetLookAtWeight(float w) { }
-		public void SetLookAtWeight(float w, float body) { }
-		public void SetLookAtWeight(float w, float body, float head) { }
-		public void SetLookAtWeight(float w, float body, float head, float eyes) { }
-		public void SetLookAtWeight(float w, float body, float head, float eyes, float clamp) { }
-		public void SetLookAtPosition(Vector3 p) { }
+		/// <summary>Where the head looks (the IK pass's look-at weight and position), for the host and tests.</summary>
+		public float lookAtWeight { get; private set; }
+		public Vector3 lookAtPosition { get; private set; }
+		public void SetLookAtWeight(float w) { lookAtWeight = w; }
+		public void SetLookAtWeight(float w, float body) { lookAtWeight = w; }
+		public void SetLookAtWeight(float w, float body, float head) { lookAtWeight = w; }
+		public void SetLookAtWeight(float w, float body, float head, float eyes) { lookAtWeight = w; }
+		public void SetLookAtWeight(float w, float body, float head, float eyes, float clamp) { lookAtWeight = w; }
+		public void SetLookAtPosition(Vector3 p) { lookAtPosition = p; }
 		public Transform GetBoneTransform(HumanBodyBones b) => transform;
 	}
 
@@ -251,12 +254,13 @@ namespace UnityEngine
 		{
 			float half = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float x = (s.x / Screen.width * 2 - 1) * half * aspect, y = (s.y / Screen.height * 2 - 1) * half;
-			return new Ray(transform.position, transform.TransformDirection(new Vector3(x, y, 1)));
+			Vector3 d = transform.TransformDirection(new Vector3(x, y, 1));
+			return new Ray(transform.position + d * nearClipPlane, d); // from the near plane, as Unity's
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s)
 		{
 			Ray r = ScreenPointToRay(s);
-			return r.origin + r.direction * s.z;
+			return transform.position + r.direction * s.z;
 		}
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop: the host drives it one frame at a time (Engine.Frame).
 // Lifecycle messages by name (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
-// OnDestroy), coroutines, Invoke, end-of-frame Destroy and scene loading through the host's builder.
+// OnDestroy; OnAnimatorIK on an enabled Animator's scripts after it advances), coroutines, Invoke, end-of-frame Destroy and scene loading through the host's builder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,9 +34,11 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static IEnumerable<GameObject> AllGameObjects() => objects.Where(g => !g.destroyed && !g.transform.root.gameObject.isPrefab).ToArray();
 
-		/// <summary>Clears everything: objects, time, input, PlayerPrefs (a fresh start of the player).</summary>
+		/// <summary>The player quits (every object destroyed, with its messages) and starts afresh: no objects, time, input or PlayerPrefs.</summary>
 		public static void Reset()
 		{
+			suspend = false;
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear();
 			destroyLater.Clear(); invokes.Clear(); Errors.Clear();
 			fixedAccumulator = 0; pendingScene = -1; CurrentScene = 0; suspend = false;
@@ -88,7 +90,11 @@ namespace UnityEngine
 			RunInvokes();
 			foreach (MonoBehaviour b in Live()) Messages.Invoke(b, "LateUpdate", null);
 			foreach (GameObject go in AllGameObjects())
-				foreach (Component c in go.components) if (c is Animator a && a.isActiveAndEnabled) a.Advance(Time.deltaTime);
+				foreach (Component c in go.components.ToArray()) if (c is Animator a && a.isActiveAndEnabled)
+				{
+					a.Advance(Time.deltaTime);
+					foreach (Component s in go.components.ToArray()) if (s is MonoBehaviour b && b.started && b.isActiveAndEnabled) Messages.Invoke(b, "OnAnimatorIK", null);
+				}
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			for (int i = destroyLater.Count - 1; i >= 0; i--)
 				if (destroyLater[i].time <= Time.time) { Object.Destroy(destroyLater[i].obj); destroyLater.RemoveAt(i); }
@@ -216,6 +222,7 @@ namespace UnityEngine
 					bool active = g.activeInHierarchy;
 					foreach (Component c in g.components.ToArray()) DestroyComponent(c, active);
 				}
+				foreach (GameObject g in GameObject.Hierarchy(go, true).Except(all).ToArray()) DestroyNow(g); // set under it by its OnDisable: goes with it
 				foreach (GameObject g in all) g.destroyed = true;
 				go.transform.parentT?.children.Remove(go.transform);
 				objects.RemoveAll(x => x.destroyed);

@@ -81,6 +81,7 @@ public class AngarCamera : MonoBehaviour
 		Vector3 position = rotation_cam * negDistance + platform.transform.position;
 		
 		transform.rotation = rotation_cam;
+		transform.position = position;
 		platform.transform.rotation = rotation;
 
 		if(y != y_const){

@@ -744,7 +744,7 @@ public void EditMode()
                     scr_Room_Sources.panel_object.SetActive(false);
                 scr_Room_Sources = null; //Если нажимаем назад о с компа, то удаляем последний объект
                 }
-                if (target) Destroy(target.gameObject);
+                if (target) Buton_events(4); //Отмена: новый удаляем, купленный возвращаем
 
 scr_UI_element.anim_image_warp.Play("Locate_Disable");
             }
@@ -808,7 +808,10 @@ private void Unload_one_furniture(Room_furniture t_furniture)
         for (int i = 0; i < l_room_furniture_little.Count; i++)
         {
             target = l_room_furniture_little[i].transform;
+            Transform t_parent = target.parent; //Малые объекты на мебели сохраняем в координатах комнаты
+            target.SetParent(rooms[l_room_furniture_little[i].type_room.GetHashCode() - 1].transform);
             PlayerPrefs.SetString("furn_lit" + (i), Convert_pos_to_string(l_room_furniture_little[i].transform.localPosition));
+            target.SetParent(t_parent);
         }
     }
     else

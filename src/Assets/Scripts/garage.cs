@@ -45,6 +45,7 @@ public class garage : MonoBehaviour {
 			if(name_avail_vehicles[i] != "Motocicle" & name_avail_vehicles[i] != "Scooter" ){
 				GameObject temp_inst = Instantiate(Resources.Load("Prefabs/Vehicles/Player_cars/"+name_avail_vehicles[i]), point_spawn_cars.transform.position, point_spawn_cars.transform.rotation) as GameObject;
 				scr_UI_element.skidmarks.Take_vehicle(temp_inst);
+				Destroy(scr_UI_element.player_vehicles[1]);
 				scr_UI_element.player_vehicles[1] = temp_inst;
 				
 				scr_UI_element.materials_day_time[0] = temp_inst.GetComponent<CarComponents>().material_car;

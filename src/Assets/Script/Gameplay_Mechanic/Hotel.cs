@@ -46,8 +46,9 @@ public class Hotel : MonoBehaviour {
         {
             anim_visitors[3].gameObject.SetActive(true);
             anim_visitors[4].gameObject.SetActive(true);
-            anim_visitors[3].transform.parent.position = visitor_random_points[Random.Range(0, visitor_random_points.Length)].position;
-            anim_visitors[3].transform.parent.rotation = visitor_random_points[Random.Range(0, visitor_random_points.Length)].rotation;
+            int id_point = Random.Range(0, visitor_random_points.Length);
+            anim_visitors[3].transform.parent.position = visitor_random_points[id_point].position;
+            anim_visitors[3].transform.parent.rotation = visitor_random_points[id_point].rotation;
             anim_visitors[3].Play("Talk_cycle_0");
             anim_visitors[4].SendMessage("Take_message", "CoffeeIdle");
         }

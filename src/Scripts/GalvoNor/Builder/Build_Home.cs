@@ -37,6 +37,7 @@ public class Build_Home : MonoBehaviour {
         for (int i = 0; i < scr_Build_Element.Length; i++) {
             if (scr_Build_Element[i] == _be) {
                 PlayerPrefs.SetInt("build_element" + i + number_building, _be.state);
+                state_element[i] = _be.state;
                 break;
             }
         }

@@ -156,7 +156,7 @@ public class Build_info : MonoBehaviour {
 
     public void Take_Messages(string id_name) {
         if (id_name == "Start_mission") {
-            if (scr_Build_Home.state_element[scr_Build_Home.state_element.Length-1] == 4) {
+            if (scr_Build_Home.state_element[scr_Build_Home.state_element.Length-1] >= 3) {
                 message_manager.cur_id_text = 0; message_manager.SendMessage_text(false, this, 0);
                 if (temp_Coroutine != null) {
                     StopCoroutine(temp_Coroutine);

@@ -56,7 +56,7 @@ public class map_generator : MonoBehaviour
 	Transform target;
 
 	int id_cell;
-	int id_cell_old;
+	int id_cell_old = -1;
 
 	[Tooltip("Generate object in 6 forward cells")]
 	[Header("---------Not working---------")]
@@ -203,13 +203,17 @@ public class map_generator : MonoBehaviour
 						else 
 						{
 							map_source [load_go[0].id_cell].source [load_go[0].id_source].target_transform [load_go[0].id_transform].isDelete = false;
+							load_go.RemoveAt (0);
 						}
 					}
 					if(unload_go.Count>0)
 					{
-						map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].go.transform.position = unused_position;
-						map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].isDelete = false;
-						map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].isLoaded = false;
+						if (map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].isDelete)
+						{
+							map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].go.transform.position = unused_position;
+							map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].isDelete = false;
+							map_source [unload_go[0].id_cell].source [unload_go[0].id_source].target_transform [unload_go[0].id_transform].isLoaded = false;
+						}
 						unload_go.RemoveAt (0);
 					}
 

@@ -306,11 +306,11 @@ public class GameUI : MonoBehaviour {
 
         if (id_button == 1)
 		{
-            Button_phone_works(-2);
             for (int i = 0; i < phone_work_info_elements.Length; i++)
             {
                 phone_work_info_elements[i].Show();
             }
+            Button_phone_works(-2);
             for (int i = 0; i < phone_work_info_elements.Length; i++)
             {
                 phone_work_info_elements[i].source.image_arrow.transform.rotation = Quaternion.Euler(rot_90);
@@ -551,7 +551,7 @@ public class GameUI : MonoBehaviour {
 
         }
 
-        Recalculate_length_RectTransform(panels.phone_works.GetComponentInChildren<GridLayoutGroup>().GetComponent<RectTransform>());
+        Recalculate_length_RectTransform(panels.phone_works.GetComponentInChildren<GridLayoutGroup>(true).GetComponent<RectTransform>());
     }
 
 
@@ -631,7 +631,7 @@ public class GameUI : MonoBehaviour {
                     PlayerPrefs.SetInt(phone_work_info_elements[id_tempValue].pprefs_key_job + "lvl", phone_work_info_elements[id_tempValue].cur_lvl);
                     PlayerPrefs.SetFloat(phone_work_info_elements[id_tempValue].pprefs_key_job + "exp", cur_exp - rightExpForRiseLVL);
 
-                    scr_UI_element.Congratulation(4, 0, 0);
+                    scr_UI_element.Congratulation(4, 0, id_tempValue);
                 }
             }
             else
