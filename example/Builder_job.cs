@@ -176,6 +176,7 @@ namespace Host
 				var form = Obj("Workform_" + i, go);
 				form.transform.localPosition = new Vector3(i == 0 ? -0.8f : 0.8f, 0, 0);
 				element.workforms[i] = form.AddComponent<MeshRenderer>();
+				element.workforms[i].material = element.place;
 				var place = Solid("Form_place", form, form.transform.position).AddComponent<Plant_place>();
 				place.type = Type_pick_Obj.WorkForm;
 				place.isOpacity = true;

@@ -16,9 +16,10 @@ namespace Host
 				Resources.Register("Prefabs/Custimization/" + prop, () => Obj(prop));
 			foreach (Radar_target warp in warps)
 			{
-				if (warp.name == "Warp_Pizzeria") Entrance(warp, "Pizzeria", Pizzeria);
+				if (warp.name == "Warp_Pizzeria") Entrance(warp, "Pizzeria", Pizza_job.Room);
 				else if (warp.name == "Warp_Hotel") Entrance(warp, "Hotel", Hotel);
 				else if (warp.name == "Warp_Driving_school") Entrance(warp, "Driving_school", Driving_school.Room);
+				else if (warp.name == "Warp_Dealer") Thief_job.Entrance(Entrance(warp, "Dealer", Thief_job.Dealer));
 				else if (warp.name == "Warp_Home")
 				{
 					// where the camera flies while the player sleeps (Sleep_home reads children 1 and 2)
@@ -100,9 +101,6 @@ namespace Host
 			points = new[] { Point(room, "Visitor_point_0", new Vector3(-4, 0, 6), 90), Point(room, "Visitor_point_1", new Vector3(3, 0, 7), 200), Point(room, "Visitor_point_2", new Vector3(5, 0, -2), 300) };
 			return visitors;
 		}
-
-		/// <summary>The pizzeria room: its contents (Pizzeria, waiter, visitors, markers) are built into it.</summary>
-		public static GameObject Pizzeria() => Room("Pizzeria");
 
 		public static GameObject Hotel()
 		{

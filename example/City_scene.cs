@@ -100,6 +100,7 @@ namespace Host
 				Warp("Warp_Dealer", new Vector3(60, 0, 40)),
 			};
 			Buildings.Build(ui.warps);
+			Pizza_job.Build(ui.warps[0], scooter);
 			ui.layer_masks = new LayerMask[] { -1, ~(1 << 9) };
 			ui.tut_radar_objects = new Transform[3];
 			ui.skidmarks = Obj("Skidmarks").AddComponent<Skidmarks>();
@@ -150,6 +151,7 @@ namespace Host
 			Builder_job.Build(player);
 			Apartment.Register();
 			Minigames.Register();
+			Thief_job.Build(player, car);
 			Living_city.Build(player, car, hud);
 		}
 
@@ -288,8 +290,8 @@ namespace Host
 
 		static Map_manager Map(GameObject panel, Radar_target[] targets)
 		{
-			// on an object active from the start: its Start pins the places saved in map_status_<i>
-			var map = Obj("Map_manager").AddComponent<Map_manager>();
+			// on the main camera with the other managers: its Start reads the pins saved in map_status_<i> (then the buildings for sale pin theirs)
+			var map = Camera.main.gameObject.AddComponent<Map_manager>();
 			var legend = Ui("Map_legend", panel);
 			map.ratar_targets = targets;
 			map.toggles = new Toggle[targets.Length];
@@ -349,6 +351,6 @@ namespace Host
 		}
 
 		/// <summary>The camera's pool: what the jobs take from it by name.</summary>
-		public static List<main_pool> Pool_entries() => new List<main_pool>(Builder_job.Pool_entries()) { Garbage_job.Arrows() };
+		public static List<main_pool> Pool_entries() => new List<main_pool>(Builder_job.Pool_entries()) { Garbage_job.Arrows(), Pizza_job.Pizzas(), Pizza_job.Clients() };
 	}
 }

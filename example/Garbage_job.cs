@@ -100,7 +100,6 @@ namespace Host
 			parts.handleTrigger_right.localPosition = new Vector3(1.6f, 0, 2);
 			parts.sitPoint = Obj("Sit_point", truck).transform;
 			parts.sitPoint_right = Obj("Sit_point_right", truck).transform;
-			parts.path_points = new Transform[0];
 			var wheels = Obj("Wheels", truck);
 			foreach (string w in new[] { "FR", "FL", "BR", "BL" })
 				Obj("Whell_lod_" + w, wheels).transform.localPosition = new Vector3(w[1] == 'R' ? 1.1f : -1.1f, 0.5f, w[0] == 'F' ? 2.2f : -2.2f);
@@ -131,7 +130,6 @@ namespace Host
 			var parking_ui = new Parking { layerMask = 1 << layer_parking, panel_parking = gauge, anim = gauge.AddComponent<Animator>(), text_hold = Text("text_hold", gauge) };
 			parking_ui.image_parking = Add<Image>("image_parking", Ui("Parking", gauge));
 			parking_ui.image_parking_hold = Add<Image>("image_parking_hold", Ui("Parking_hold", gauge));
-			parking_ui.raycastPoint = new Transform[0];
 			Set(job, "parking", parking_ui);
 
 			var failed = Ui("Panel_exam_failed", root, false);
@@ -146,7 +144,6 @@ namespace Host
 				message.key_localize_message_text[i] = "Garbage_message_" + i;
 				message.message_sources[i] = new Mission_Message.Message_source { sprite_talker = Resources.Load<Sprite>("Sprites/talker_boss") };
 			}
-			message.message_sources[0].isIgnore_timer = true;
 			message.test_message_text = new string[0];
 			Set(job, "message_manager", message);
 			job.localization_module = new[] { Module("Money") };
@@ -166,7 +163,6 @@ namespace Host
 		{
 			var radar = target.AddComponent<Radar_target>();
 			radar.radar_source.sprite = Resources.Load<Sprite>("Sprites/" + sprite);
-			radar.radar_source.sortingOrder = 4;
 			return radar;
 		}
 

@@ -80,7 +80,7 @@ public class Pizza : MonoBehaviour
 
 	void Update ()
 	{
-		if (!timer_manager.Update_timer ())
+		if (timer_manager.isStartTimer && !timer_manager.Update_timer ())
 		{
 			StartCoroutine (Fail_delivery ());
 		}
@@ -112,13 +112,13 @@ public class Pizza : MonoBehaviour
 						scr_GameControl.GetOutVehicle ();
 					}
 					scooter_stop = false;
-					if (cur_step == 4 | cur_step == 3)
+					if (isExit_when_stop)
 					{
 						Steps (5);
 					}
 				}
 			}
-			if (!player.transform.parent) 
+			else if (!player.transform.parent) 
 			{
 				Steps (3);
 			}
@@ -168,6 +168,10 @@ public class Pizza : MonoBehaviour
 				warp_pizzeria_out.SetActive (false);
 			}
 
+			if (!arrow_one) 
+			{				
+				arrow_one = pool.Instantiate_obj ("Arrow").GetComponent<Look_at> ();
+			}
 			if (scooter_stock.Count > 0) 
 			{
 				arrow_one.gameObject.SetActive (false);
@@ -176,10 +180,6 @@ public class Pizza : MonoBehaviour
 			}
 			else
 			{
-				if (!arrow_one) 
-				{				
-					arrow_one = pool.Instantiate_obj ("Arrow").GetComponent<Look_at> ();
-				}
 				if (temp_pizza && !temp_pizza.activeSelf)
 				{
 					temp_pizza = null;
@@ -372,7 +372,9 @@ public class Pizza : MonoBehaviour
 			scr_IK_Manager.obj.SetActive (false);
 		}
 		scr_IK_Manager.Up_Down ();
+		scr_IK_Manager.Active_Mission (false);
 		scr_GameUI.enabled = true;
+		scr_UI_element.Enable_Warps (true);
 		if (arrow_one)
 		{
 			arrow_one.gameObject.SetActive (false);

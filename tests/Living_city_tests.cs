@@ -66,7 +66,7 @@ public class Living_city_tests
 		Player.transform.position = Vector3.zero;
 		Engine.Run(2);
 		Assert.True(Placed("Tree", tree_home) && Placed("Tree", tree_east) && Placed("Street_light", light_home));
-		Assert.Equal(5, Object.FindObjectsOfType<Transform>().Count(t => t.name.EndsWith("(Clone)") && t.position.y == 0 && (t.name == "Tree(Clone)" || t.name == "Street_light(Clone)")));
+		Assert.Equal(5, Object.FindObjectsOfType<Transform>().Count(t => (t.name == "Tree(Clone)" || t.name == "Street_light(Clone)") && t.position.y == 0));
 	}
 
 	[Fact]

@@ -221,7 +221,16 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera main => UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+		static Camera cached_main;
+		public static Camera main
+		{
+			get
+			{
+				if (!(cached_main && cached_main.isActiveAndEnabled && cached_main.CompareTag("MainCamera")))
+					cached_main = UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+				return cached_main;
+			}
+		}
 		public static Camera current => main;
 		public float fieldOfView { get; set; } = 60;
 		public float orthographicSize { get; set; } = 5;

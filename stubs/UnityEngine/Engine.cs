@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop: the host drives it one frame at a time (Engine.Frame).
 // Lifecycle messages by name (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
-// OnDestroy; OnAnimatorIK on an enabled Animator's scripts after it advances), coroutines, Invoke, end-of-frame Destroy and scene loading through the host's builder.
+// OnDestroy; OnAnimatorIK on an enabled Animator's scripts after it advances), coroutines, Invoke,
+// end-of-frame Destroy and scene loading through the host's builder.
 using System;
 using System.Collections;
 using System.Collections.Generic;

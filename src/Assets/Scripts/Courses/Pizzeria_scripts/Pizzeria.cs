@@ -234,6 +234,7 @@ public class Pizzeria : MonoBehaviour {
 
 			camera_manager.cameras[0].cur_camera = 0;
 			camera_manager.cameras[0].is_rec_cam_pos = false;
+			camera_manager.cameras[0].is_Come_Back = false;
 			pizzeria_AudioListener.enabled = false;
 			player_AudioListener.enabled = true;
 			player.position = pos_player_after_eating.position;
