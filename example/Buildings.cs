@@ -17,16 +17,10 @@ namespace Host
 			foreach (Radar_target warp in warps)
 			{
 				if (warp.name == "Warp_Pizzeria") Entrance(warp, "Pizzeria", Pizza_job.Room);
-				else if (warp.name == "Warp_Hotel") Entrance(warp, "Hotel", Hotel);
+				else if (warp.name == "Warp_Hotel") Sleep_cameras(Entrance(warp, "Hotel", Hotel));
 				else if (warp.name == "Warp_Driving_school") Entrance(warp, "Driving_school", Driving_school.Room);
 				else if (warp.name == "Warp_Dealer") Thief_job.Entrance(Entrance(warp, "Dealer", Thief_job.Dealer));
-				else if (warp.name == "Warp_Home")
-				{
-					// where the camera flies while the player sleeps (Sleep_home reads children 1 and 2)
-					var home = Entrance(warp, "Home", Home);
-					for (int i = 0; i < 2; i++)
-						Point(home.gameObject, "Camera_sleep_" + i, new Vector3(0, 6 + 14 * i, -12 - 20 * i), 0, 25);
-				}
+				else if (warp.name == "Warp_Home") Sleep_cameras(Entrance(warp, "Home", Home));
 			}
 			Driving_school.Build();
 			Property("Warehouse", new Vector3(50, 0, -60), 20000, 15000);
@@ -53,6 +47,13 @@ namespace Host
 			Circle(point);
 			point.AddComponent<Warp_Room>();
 			return room;
+		}
+
+		// where the camera flies while the player sleeps (Sleep_home reads the street warp's children 1 and 2)
+		static void Sleep_cameras(Warp_Room entrance)
+		{
+			for (int i = 0; i < 2; i++)
+				Point(entrance.gameObject, "Camera_sleep_" + i, new Vector3(0, 6 + 14 * i, -12 - 20 * i), 0, 25);
 		}
 
 		public static void Circle(GameObject warp) => Obj("Enter_Circle", warp).AddComponent<MeshRenderer>();
@@ -107,6 +108,9 @@ namespace Host
 			var room = Room("Hotel");
 			var hotel = room.AddComponent<Hotel>();
 			hotel.anim_visitors = Visitors(room, 6, out hotel.visitor_random_points);
+			Bed(room);
+			room.GetComponent<Sleep_home>().player_house = false;
+			room.GetComponent<Sleep_home>().cost_night = 50;
 			return room;
 		}
 

@@ -102,7 +102,6 @@ namespace Host
 			Buildings.Build(ui.warps);
 			Pizza_job.Build(ui.warps[0], scooter);
 			ui.layer_masks = new LayerMask[] { -1, ~(1 << 9) };
-			ui.tut_radar_objects = new Transform[3];
 			ui.skidmarks = Obj("Skidmarks").AddComponent<Skidmarks>();
 			ui.scr_arrow = Obj("Arrow").AddComponent<LookAtTargetController>();
 			ui.scr_arrow.gameObject.SetActive(false);
@@ -142,6 +141,7 @@ namespace Host
 			game_ui.scr_Map_manager = Map(game_ui.panels.phone_map, ui.warps);
 			game_ui.scr_Objectives_manager = Objectives(game_ui.panels.miniMap, congratulation);
 			Phone.Build(ui, game_ui);
+			Story.Build(ui, game_ui, hud);
 			Shops.Build(camera, hud, game_ui.panels.phone_bank);
 
 			var traffic = Obj("Traffic");
@@ -221,7 +221,7 @@ namespace Host
 			var content = Ui("Content", game_ui.panels.phone_works);
 			scroll.content = content.GetComponent<RectTransform>();
 			content.AddComponent<GridLayoutGroup>().cellSize = new Vector2(600, 120);
-			var demands_name = Ui("Demands_name", content);
+			var demands_name = Ui("Demands_name", content, false);
 			Text("text_promo_needed", demands_name);
 			Add<Image>("image_promo_up", demands_name);
 			var rows = new Work_info_element[job_keys.Length];
@@ -249,11 +249,11 @@ namespace Host
 			rows[2].lvl_demands = new[] { new Work_lvl_demands { b_char = true, pPrefs_key_char = "Muscles", lk_name_char = "Muscles", f_need_char = 20 } };
 			rows[3].lvl_demands = new[] { new Work_lvl_demands { b_work_lvl = true, pPrefs_key_work = "Garbagerlvl", name_work = "Garbager", need_work_lvl = 1 } };
 			game_ui.phone_work_info_elements = rows;
-			string[] panel_names = { "Demands_promo", "Demands_char", "Demands_char2", "Demands_licence", "Demands_work_lvl", "Demands_vehicle", "Demands_clothes", "Demands_clothes2" };
+			string[] panel_names = { "Demands_name", "Demands_char", "Demands_char2", "Demands_licence", "Demands_work_lvl", "Demands_vehicle", "Demands_clothes", "Demands_clothes2" };
 			game_ui.phone_work_info_panels_demands = new Transform[panel_names.Length];
 			for (int i = 0; i < panel_names.Length; i++)
 			{
-				var panel = Ui(panel_names[i], content, false);
+				var panel = i == 0 ? demands_name : Ui(panel_names[i], content, false);
 				game_ui.phone_work_info_panels_demands[i] = panel.transform;
 				var line = Ui("Line_fon", panel);
 				Text("text_characteristic_needed", line);

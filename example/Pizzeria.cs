@@ -10,10 +10,10 @@ namespace Host
 	// Prefabs/Missions/Pizza_mission and what the camera's pool hands the delivery.
 	public static class Pizza_job
 	{
-		public static readonly string[] meals = { "Pizza", "Burger", "Salad", "Pasta", "Coffee", "Dessert" };
+		static readonly string[] meals = { "Pizza", "Burger", "Salad", "Pasta", "Coffee", "Dessert" };
 		// hunger, energy, price of each meal
 		static readonly int[][] meal_values = { new[] { 40, 10, 15 }, new[] { 35, 10, 12 }, new[] { 20, 5, 8 }, new[] { 30, 10, 12 }, new[] { 5, 30, 4 }, new[] { 15, 15, 6 } };
-		public static readonly Vector3[] delivery_points = { new Vector3(90, 0, 60), new Vector3(-70, 0, 80), new Vector3(20, 0, -100) };
+		static readonly Vector3[] delivery_points = { new Vector3(90, 0, 60), new Vector3(-70, 0, 80), new Vector3(20, 0, -100) };
 		public static readonly Vector3 fail_point = new Vector3(34, 0, 2);
 
 		/// <summary>By the pizzeria's street warp (its circle is child 0): 1 where the scooter waits for the job, 2 and 3 the meal's

@@ -11,10 +11,10 @@ namespace Host
 	// (Prefabs/Rooms_Stealing/<name>); the car's trunk the loot goes into. Mission prefabs hold world positions.
 	public static class Thief_job
 	{
-		public const int layer_pick = 12, layer_zone = 2;
+		const int layer_pick = 12, layer_zone = 2;
 		public static readonly Vector3 tutorial_house = new Vector3(90, 0, 40);
 		public static readonly Vector3[] houses = { new Vector3(100, 0, 80), new Vector3(130, 0, 80) };
-		public static readonly Vector3 order_point = new Vector3(70, 0, 80), exit_point = new Vector3(60, 0, 36);
+		static readonly Vector3 order_point = new Vector3(70, 0, 80), exit_point = new Vector3(60, 0, 36);
 
 		/// <summary>What the job needs of the city: the car's trunk and side points, the player's head tracking; the prefabs.</summary>
 		public static void Build(GameObject player, GameObject car)
@@ -68,13 +68,12 @@ namespace Host
 			load._button_action_stealing.gameObject.SetActive(false);
 			load._text_message = Text("text_timer", panel);
 			load._text_message.gameObject.AddComponent<Animator>();
-			load._text_message.gameObject.SetActive(false);
 			Text("text_add_time", Ui("Add_time", load._text_message.gameObject)).gameObject.AddComponent<Animator>();
-			load.text_amount = Text("text_amount", Boxed("Amount", panel, false));
-			load.text_money = Text("text_money", Boxed("Money", panel, false));
+			load.text_amount = Text("text_amount", Ui("Amount_panel", panel, false));
+			load.text_money = Text("text_money", Ui("Money_panel", panel, false));
 			load.anim_add_money = Text("text_add_money", panel).gameObject.AddComponent<Animator>();
 			load.anim_add_money.gameObject.SetActive(false);
-			load._noise_line = Add<Image>("image_noise", Boxed("Noise", panel, false));
+			load._noise_line = Add<Image>("image_noise", Ui("Noise_panel", panel, false));
 
 			load.pointer_mission = Buildings.Marker("Pointer_mission", room, new Vector3(0, 0, 2), "Player", room, "Take_message", "Start_mission").gameObject;
 			load.head_ray_trigger_door = Obj("Tutorial_door", room);
@@ -96,7 +95,7 @@ namespace Host
 			code.enabled = false;
 			code.ray_trigger = alarm;
 			code.message_manager = Messages("Alarm_tut_", 7);
-			code.message_manager.test_message_text = new string[7];
+			code.message_manager.test_message_text = new string[7];	// its failure (text 6) is shown by SendMessage_text_fail, which counts these
 			load.scr_Tuttorial_signalling_code = code;
 
 			load.camera_manager.cameras = new[] { Camera_at(Buildings.Point(room, "Camera_dealer", new Vector3(0, 1.6f, 1.5f), 0)) };
@@ -108,9 +107,12 @@ namespace Host
 		static GameObject Tutorial()
 		{
 			var root = Obj("Tuttorial_steal");
+			// the burglary's script, never started: it takes the loader and hands the job's panel to the house's scripts
 			root.AddComponent<Mission_stealing>().isTuttorial = true;
 			var tut = root.AddComponent<Tuttorial_steal>();
 			tut.money = 100;
+			// the dealer's way: out of the shop, the car's right door (at Vehicle_pos), where the car stops, the house's door, inside
+			// (4-11: his way to the lock and the loot, the player's place, the way out), by the car (12-16), a marker, the end (18, 19)
 			Vector3 inside = tutorial_house + Vector3.up * 1000;
 			var w = new (Vector3 at, float yaw)[]
 			{
@@ -122,10 +124,10 @@ namespace Host
 			};
 			tut.ai_way_points = w.Select((p, i) => Buildings.Point(root, "Way_point_" + i, p.at, p.yaw)).ToArray();
 			Way_marker(tut, 1, "Dealer", "Dealer_sit_to_car");
-			Way_marker(tut, 2, "Vehicle", "Com_at_house").gameObject.AddComponent<Radar_target>().isAddInStart = true;
+			City_scene.Radar(Way_marker(tut, 2, "Vehicle", "Com_at_house").gameObject, 4);
 			Way_marker(tut, 5, "Dealer", "Dealer_at_door");
 			Way_marker(tut, 11, "Player", "Dealer_exit").gameObject.SetActive(false);
-			Way_marker(tut, 18, "Vehicle", "Car_finish").gameObject.AddComponent<Radar_target>().isAddInStart = true;
+			City_scene.Radar(Way_marker(tut, 18, "Vehicle", "Car_finish").gameObject, 4);
 			tut.ai_way_points[18].gameObject.SetActive(false);
 			tut.ai_way_points[17].gameObject.SetActive(false);
 
@@ -156,7 +158,7 @@ namespace Host
 			var root = Obj("Mission_stealing");
 			var mission = root.AddComponent<Mission_stealing>();
 			mission.warps = houses.Select((p, i) => House_door(root, "House_" + i, p, i)).ToArray();
-			foreach (var warp in mission.warps) warp.gameObject.AddComponent<Radar_target>().isAddInStart = true;
+			foreach (var warp in mission.warps) City_scene.Radar(warp.gameObject, 4);
 			mission.cops = Enumerable.Range(0, 2).Select(i =>
 			{
 				var cop = Person("Cop_" + i, root, new Vector3(0, -100, 0), Random_Human.Human_type.police);
@@ -198,8 +200,9 @@ namespace Host
 			var door = Volume("Ray_trigger", wall, Vector3.zero, Type.b_lock);
 			door.rigidbody_door = Door(wall, new Vector3(0, 0, 1.2f));
 			wall.layer = layer_zone;
-			wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 4);
-			wall.GetComponent<BoxCollider>().isTrigger = true;
+			var zone = wall.AddComponent<BoxCollider>();
+			zone.size = new Vector3(4, 3, 4);
+			zone.isTrigger = true;
 			var away = wall.AddComponent<On_trigger_door>();
 			away.reaction_tag = "Player";
 			away.message_taker = door.gameObject;
@@ -228,7 +231,7 @@ namespace Host
 			return warp;
 		}
 
-		/// <summary>A lock volume as a house holds it: the action button and the alarm's timer text come from the job's panel.</summary>
+		/// <summary>A lock volume: in a house its action button and alarm timer text come from the job's panel (Mission_stealing).</summary>
 		static Ray_trigger_breaking_lock Volume(string name, GameObject parent, Vector3 position, Type type)
 		{
 			var go = Obj(name, parent);
@@ -290,6 +293,7 @@ namespace Host
 			pointer.reaction_tags = new[] { tag };
 			pointer.object_taker = tut.gameObject;
 			pointer.name_taker = "Take_message";
+			pointer.mode = types_message.m_string;
 			pointer.text_message = message;
 			return pointer;
 		}
@@ -300,8 +304,6 @@ namespace Host
 			person.transform.SetParent(parent.transform, false);
 			return person;
 		}
-
-		static GameObject Boxed(string name, GameObject parent, bool active) => Ui(name + "_panel", Ui(name + "_box", parent), active);
 
 		static Cameras Camera_at(Transform point) => new Cameras { transforms = new[] { point }, speed_camera = 2, close_dist = 0.1f };
 

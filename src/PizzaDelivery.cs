@@ -262,6 +262,7 @@ public class Pizza : MonoBehaviour
 		}
 		if (cur_step == 8) 
 		{
+			timer_manager.isStartTimer = false;
 			message_manager.Hide_Message ();
 			scr_UI_element.SendMessage ("Take_message_phone_work", "00015");
 			image_progres.transform.parent.parent.GetComponent<Animator> ().Play ("Message_Disable");

@@ -34,7 +34,7 @@ public class City_tests
 	[Fact]
 	public void The_clock_runs_the_day_and_the_hour_is_saved()
 	{
-		Scenes.Start_city(() => PlayerPrefs.SetFloat("time_world_h", 19));
+		Scenes.Start_city(() => { PlayerPrefs.SetFloat("time_world_h", 19); PlayerPrefs.SetInt("Story_mission", 2); });
 		Assert.Equal("sky_night", RenderSettings.skybox.name);
 		float evening = Ui.dir_Light.intensity;
 		Engine.Run(30);

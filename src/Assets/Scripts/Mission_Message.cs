@@ -133,7 +133,7 @@ public class Mission_Message
 
         if (!isFinish)
         {
-            if (cur_id_text < test_message_text.Length || cur_id_text < message_sources.Length)
+            if (cur_id_text < test_message_text.Length - 1 || cur_id_text < message_sources.Length - 1)
             {
                 cur_id_text++;
 
@@ -195,7 +195,7 @@ public class Mission_Message
             Initialize();
         }
 
-        if (cur_id_text < test_message_text.Length)
+        if (cur_id_text < test_message_text.Length - 1)
         {
             cur_id_text++;
 

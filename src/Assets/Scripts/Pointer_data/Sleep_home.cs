@@ -5,6 +5,7 @@ public class Sleep_home : MonoBehaviour {
 	public GameObject panel_sleep;
 	public GameObject button_edit;
 	public bool player_house = false;
+	public int cost_night;//цена ночи в отеле (не дома)
 	float price_7clock = 7;//время во сколько можно бесплатно сэкономить сна
 
 	float speed_time;
@@ -71,6 +72,13 @@ public class Sleep_home : MonoBehaviour {
 	}
 
 	public void sleep_time(int id_time_sleep){/////////ФУНКЦИЯ СНА////////////
+		if(!player_house){
+			if(PlayerPrefs.GetInt("player_money") < cost_night){
+				UI_element_scr.Not_enough_player_money();
+				return;
+			}
+			PlayerPrefs.SetInt("player_money", PlayerPrefs.GetInt("player_money") - cost_night);
+		}
 		if(id_time_sleep == 0){
 			timer_sleep = price_7am;
 			UI_element_scr.speed_time = 0.01f;

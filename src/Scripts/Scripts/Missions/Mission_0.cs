@@ -132,6 +132,7 @@ public class Mission_0: MonoBehaviour
     void Finish(bool isWin)
     {       
         camera_manager.scr_UI_element.player_vehicles[0].GetComponent<BikeComponents>().handleTrigger.gameObject.SetActive(true);
+        camera_manager.scr_UI_element.player_vehicles[0].SetActive(true);
         PlayerPrefs.SetInt("Story_mission", PlayerPrefs.GetInt("Story_mission") + 1);
         camera_manager.scr_UI_element.SendMessage("Load_Mission");
         camera_manager.scr_UI_element.Enable_Warps(true);        
