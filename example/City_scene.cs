@@ -153,6 +153,7 @@ namespace Host
 			Minigames.Register();
 			Thief_job.Build(player, car);
 			Living_city.Build(player, car, hud);
+			Police.Build(ui, hud);
 		}
 
 		public static GameObject Scooter(Vector3 position)

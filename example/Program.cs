@@ -43,9 +43,12 @@ namespace Host
 			Console.WriteLine("Build index now: " + Application.loadedLevel);
 
 			var ui = Camera.main.GetComponent<UI_element>();
+			string seen = ""; // a new game starts in the story's Mission_0: the friend's talk, then what to do
 			for (int minute = 0; minute < 120; minute++)
 			{
 				Engine.Run(1);
+				string shown = ui.text_talking.gameObject.activeInHierarchy ? "  Talk: " + ui.text_talking.text : "  Message: " + ui.text_message.text;
+				if (shown != seen) Console.WriteLine(seen = shown);
 				if (ui.panel_congratulation.gameObject.activeSelf && ui.button_congratulation_ok.gameObject.activeSelf)
 				{
 					Console.WriteLine("  Congratulation: " + ui.driving_licence_sources.text_cong_des.text);

@@ -10,7 +10,7 @@ namespace Host
 	// read on the HUD: the joystick, and the places the tutorial hands point at. A mission prefab holds world positions.
 	public static class Story
 	{
-		public static readonly Vector3 friend = new Vector3(0, 0, -4);
+		static readonly Vector3 friend = new Vector3(0, 0, -4);
 
 		public static void Build(UI_element ui, GameUI game_ui, GameObject hud)
 		{

@@ -162,7 +162,7 @@ namespace Host
 			mission.cops = Enumerable.Range(0, 2).Select(i =>
 			{
 				var cop = Person("Cop_" + i, root, new Vector3(0, -100, 0), Random_Human.Human_type.police);
-				cop.AddComponent<Police_Movement_AI>();
+				Police.Cop(cop);
 				return cop.transform;
 			}).ToArray();
 			mission.pointer_order = Buildings.Marker("Pointer_order", root, order_point, "Vehicle", root, "Take_message", "Car_stop").gameObject;

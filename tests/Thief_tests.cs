@@ -15,7 +15,7 @@ public class Thief_tests
 	static string Text(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
 
 	// a thief of the level and experience given, in the city at the hour given
-	static void City(int lvl = 0, float exp = 0, float hour = 23, int garbager = 1, int tut_steal = 0) => B.City(hour: hour, save: () =>
+	internalstatic void City(int lvl = 0, float exp = 0, float hour = 23, int garbager = 1, int tut_steal = 0) => B.City(hour: hour, save: () =>
 	{
 		Mission_stealing.isEnable_cops = false;
 		PlayerPrefs.SetInt("Thieflvl", lvl);
@@ -25,7 +25,7 @@ public class Thief_tests
 	});
 
 	// into the dealer's room and onto his mission pointer
-	static Load_Steal_mission Ask_dealer()
+	internalstatic Load_Steal_mission Ask_dealer()
 	{
 		var load = B.Walk_in("Warp_Dealer").GetComponent<Load_Steal_mission>();
 		B.Step_on(load.pointer_mission.transform);
@@ -34,7 +34,7 @@ public class Thief_tests
 	}
 
 	// out through a room's door (the dealer's or a house's), once the player has walked off it
-	static void Walk_out(Component door)
+	internalstatic void Walk_out(Component door)
 	{
 		if (door is Warp_Room) B.Exit(door, Player);
 		Player.transform.position = door.transform.position + Vector3.forward * 3;
@@ -120,7 +120,7 @@ public class Thief_tests
 	}
 
 	// the engine loading a house's inside (as its door does) at the thief level given, until the owner and the alarm are as asked
-	static Steal_noise House(int lvl, bool owner, bool alarm)
+	internalstatic Steal_noise House(int lvl, bool owner, bool alarm)
 	{
 		PlayerPrefs.SetInt("Thieflvl", lvl);
 		Mission_stealing.id_cops = 0;
@@ -157,7 +157,7 @@ public class Thief_tests
 	}
 
 	// the car driven onto the buyer's point
-	static void Sell(Mission_stealing mission)
+	internalstatic void Sell(Mission_stealing mission)
 	{
 		Engine.Frame(0.02f);
 		Assert.True(Control.GetInVehicle(Car.GetComponent<CarComponents>().handleTrigger));
