@@ -45,6 +45,21 @@ namespace UnityEngine
 			fixedAccumulator = 0; pendingScene = -1; CurrentScene = 0; suspend = false;
 			Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Resources.Reset(); Application.Reset();
 			Random.InitState(1);
+			ResetStatics();
+		}
+
+		// a new run of the player: the static fields of the game's scripts (Game.dll) take their first values again
+		static void ResetStatics()
+		{
+			Assembly game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Game");
+			if (game == null) return;
+			foreach (Type t in game.GetTypes())
+			{
+				if (t.IsGenericTypeDefinition) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				t.TypeInitializer?.Invoke(null, null);
+			}
 		}
 
 		/// <summary>Loads a scene at once: the scene's objects go (not the DontDestroyOnLoad ones), the host builds the new one.</summary>
