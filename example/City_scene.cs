@@ -178,6 +178,7 @@ namespace Host
 			car.transform.position = position;
 			car.AddComponent<Rigidbody>();
 			car.AddComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4.5f);
+			car.GetComponent<BoxCollider>().center = new Vector3(0, 0.75f, 0);
 			var control = car.AddComponent<VehicleControl>();
 			control.carSounds.openDoor = car.AddComponent<AudioSource>();
 			control.carSounds.closeDoor = car.AddComponent<AudioSource>();

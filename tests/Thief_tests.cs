@@ -15,7 +15,7 @@ public class Thief_tests
 	static string Text(string key) => SmartLocalization.LanguageManager.Instance.GetTextValue(key);
 
 	// a thief of the level and experience given, in the city at the hour given
-	internalstatic void City(int lvl = 0, float exp = 0, float hour = 23, int garbager = 1, int tut_steal = 0) => B.City(hour: hour, save: () =>
+	internal static void City(int lvl = 0, float exp = 0, float hour = 23, int garbager = 1, int tut_steal = 0) => B.City(hour: hour, save: () =>
 	{
 		Mission_stealing.isEnable_cops = false;
 		PlayerPrefs.SetInt("Thieflvl", lvl);
@@ -25,7 +25,7 @@ public class Thief_tests
 	});
 
 	// into the dealer's room and onto his mission pointer
-	internalstatic Load_Steal_mission Ask_dealer()
+	internal static Load_Steal_mission Ask_dealer()
 	{
 		var load = B.Walk_in("Warp_Dealer").GetComponent<Load_Steal_mission>();
 		B.Step_on(load.pointer_mission.transform);
@@ -34,7 +34,7 @@ public class Thief_tests
 	}
 
 	// out through a room's door (the dealer's or a house's), once the player has walked off it
-	internalstatic void Walk_out(Component door)
+	internal static void Walk_out(Component door)
 	{
 		if (door is Warp_Room) B.Exit(door, Player);
 		Player.transform.position = door.transform.position + Vector3.forward * 3;
@@ -120,7 +120,7 @@ public class Thief_tests
 	}
 
 	// the engine loading a house's inside (as its door does) at the thief level given, until the owner and the alarm are as asked
-	internalstatic Steal_noise House(int lvl, bool owner, bool alarm)
+	internal static Steal_noise House(int lvl, bool owner, bool alarm)
 	{
 		PlayerPrefs.SetInt("Thieflvl", lvl);
 		Mission_stealing.id_cops = 0;
@@ -146,7 +146,7 @@ public class Thief_tests
 	}
 
 	// into a house, a loot picked, out again and into the trunk
-	static void Carry(Warp_Room_stealing door, int loot)
+	internal static void Carry(Warp_Room_stealing door, int loot)
 	{
 		Engine.Frame(0.02f);
 		B.Enter(door, Player);
@@ -157,7 +157,7 @@ public class Thief_tests
 	}
 
 	// the car driven onto the buyer's point
-	internalstatic void Sell(Mission_stealing mission)
+	internal static void Sell(Mission_stealing mission)
 	{
 		Engine.Frame(0.02f);
 		Assert.True(Control.GetInVehicle(Car.GetComponent<CarComponents>().handleTrigger));

@@ -176,7 +176,8 @@ namespace UnityEngine
 		internal static bool Test(Collider c, Ray ray, float max, out RaycastHit hit)
 		{
 			hit = default;
-			if (!c.bounds.IntersectRay(ray, out float d) || d > max) return false;
+			// as Unity: a ray starting inside a collider does not hit it
+			if (c.bounds.Contains(ray.origin) || !c.bounds.IntersectRay(ray, out float d) || d > max) return false;
 			hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
 			return true;
 		}

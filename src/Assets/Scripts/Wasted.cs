@@ -127,6 +127,8 @@ public class Wasted : MonoBehaviour
 		if(isArrest && timer_arrest < Time.realtimeSinceStartup)
 		{
 			Transform _player = scr_UI_element.player.transform;
+			_player.root.GetComponent<Rigidbody>().isKinematic = false;
+			_player.parent = null;
 			_player.position = posPlayer_after_arrest.position;
 			_player.rotation = posPlayer_after_arrest.rotation;
 
@@ -141,6 +143,7 @@ public class Wasted : MonoBehaviour
 
 			_player.GetComponent<ThirdPersonUserControl>().enabled = true;
 			_player.GetComponent<ThirdPersonCharacter>().enabled = true;
+			_player.GetComponent<DriveVehicle>().enabled = true;
 			Camera.main.GetComponent<PlayerCamera>().enabled = true;
 			Camera.main.GetComponent<VehicleCamera>().enabled = false;
 			_player.GetComponent<Rigidbody>().isKinematic = false;

@@ -280,6 +280,9 @@ public class Mission_stealing : MonoBehaviour
         scr_UI_element.isMission = false;
         scr_UI_element.Enable_Warps(true);
         scr_UI_element.player.SendMessage("Active_Mission", false);
+        // Удалить копов (арестовавший в машине сидит в ней).
+        for (int i = 0; i < cops.Length; i++)
+            Destroy(cops[i].gameObject);
         // Удалить скрипт.
         Destroy(gameObject);
     }

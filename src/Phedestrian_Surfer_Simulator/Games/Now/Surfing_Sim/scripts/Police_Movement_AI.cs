@@ -234,6 +234,7 @@ public class Police_Movement_AI : MonoBehaviour
 
             LookAt_Rotation.Rotation(my_transform, target_move_temp, 0);
             Camera.main.GetComponent<UI_element>().panel_wasted.gameObject.SetActive(true);
+            Camera.main.GetComponent<UI_element>().panel_wasted.GetComponent<Wasted>().Arest();
         }
         else
         {
@@ -403,6 +404,7 @@ public class Police_Movement_AI : MonoBehaviour
                             Camera.main.transform.rotation = temp_car.camera_get_in_left.rotation;
                         }
                         Camera.main.GetComponent<UI_element>().panel_wasted.gameObject.SetActive(true);
+                        Camera.main.GetComponent<UI_element>().panel_wasted.GetComponent<Wasted>().Arest();
                         enabled = false;
                     }                                                                                               //Successfully End Patrol
                     else
