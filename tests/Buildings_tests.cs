@@ -36,7 +36,7 @@ public class Buildings_tests
 	}
 
 	// out through the room's warp and off the street circle
-	static void Walk_out()
+	internal static void Walk_out()
 	{
 		var exit = Ui.temp_room.transform.Find("WarpPoint");
 		var street = exit.GetComponent<Warp_Room>().Point2;

@@ -272,16 +272,6 @@ public class Story_tests
 		}
 	}
 
-	static void Walk_out()
-	{
-		var exit = Ui.temp_room.transform.Find("WarpPoint");
-		var street = exit.GetComponent<Warp_Room>().Point2;
-		Exit(exit, Player);
-		Enter(exit, Player);
-		Engine.Run(0.4f);
-		Exit(street, Player);
-	}
-
 	[Fact]
 	public void Without_a_delivery_the_sms_comes_at_ten_the_map_tutorial_follows_the_phone_and_an_unpaid_night_is_asked_again()
 	{
