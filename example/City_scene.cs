@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Build_helpers;
@@ -110,7 +111,7 @@ namespace Host
 			// the phone and the maps
 			game_ui.panels.playerControl = Ui("playerControl", hud);
 			game_ui.panels.vehicleControl = Ui("vehicleControl", hud, false);
-			game_ui.panels.tachometer = Ui("tachometer", hud, false);
+			game_ui.panels.tachometer = Ui("tachometer", game_ui.panels.vehicleControl, false);
 			game_ui.panels.bigMap = Ui("bigMap", canvas, false);
 			game_ui.panels.phone_icons = Add<Animator>("phone_icons", game_ui.panels.bigMap);
 			var phone_screen = game_ui.panels.bigMap;
@@ -138,7 +139,9 @@ namespace Host
 			game_ui.scr_gta_start = Obj("Gta_start").AddComponent<gta_start>();
 			game_ui.scr_gta_start.anim = game_ui.scr_gta_start.gameObject.AddComponent<Animator>();
 			game_ui.scr_App_SMS = Sms(game_ui.panels.phone_sms, hud);
-			game_ui.scr_Map_manager = Map(game_ui.panels.phone_map, ui.warps);
+			// the map legend: the entrances (0-6), the player's vehicles (7, 8), the builder's room (9); the buildings for sale follow from 10, where Pointer_Buy_room pins them
+			var builder_room = Builder_job.Build(player).scr_Warp_Room.GetComponent<Radar_target>();
+			game_ui.scr_Map_manager = Map(game_ui.panels.phone_map, ui.warps.Concat(ui.player_vehicles.Select(v => v.GetComponent<Radar_target>())).Append(builder_room).ToArray());
 			game_ui.scr_Objectives_manager = Objectives(game_ui.panels.miniMap, congratulation);
 			Phone.Build(ui, game_ui);
 			Story.Build(ui, game_ui, hud);
@@ -148,7 +151,6 @@ namespace Host
 			traffic.AddComponent<TSTrafficSpawner>();
 			traffic.AddComponent<Options_loader>();
 			Garbage_job.Build();
-			Builder_job.Build(player);
 			Apartment.Register();
 			Minigames.Register();
 			Thief_job.Build(player, car);

@@ -100,6 +100,8 @@ public class Apartment_tests
 		Assert.True(room.rooms[0].flor.activeSelf);
 		Assert.Equal("800$", Catalogue(room)[0].text_cost.text);
 		var bed = Buy(room, 0);
+		Catalogue(room)[2].Event_click(); // a tap on the vase while the bed is held is let go
+		Engine.Frames(2);
 		Assert.Same(room.tar_mat, bed.meshRenderer.material);
 		Assert.True(room.panel_butttons.gameObject.activeSelf);
 		Assert.False(room.buttons_action[4].gameObject.activeSelf);

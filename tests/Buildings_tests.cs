@@ -345,6 +345,12 @@ public class Buildings_tests
 		Assert.False(buy.m_render.gameObject.activeSelf);
 		Assert.Equal("$15000", buy.text_buy.text);
 		Ui.Button_ok_cong();
+		Engine.LoadScene(1); // the owned building keeps the pin it had for sale
+		Engine.Frames(2);
+		buy = Object.FindObjectOfType<Pointer_Buy_room>();
+		sign = buy.Enable_objects[0];
+		Assert.True(buy.scr_Radar_target.radar_source.isInBorder);
+		Assert.True(Camera.main.GetComponent<GameUI>().scr_Map_manager.toggles[10].isOn);
 		Exit(buy, Player);
 		Assert.True(buy.m_render.gameObject.activeSelf);
 

@@ -135,6 +135,14 @@ public class City_tests
 		Assert.Equal("Dream: a car 50000$", Objectives.dream_manager.text_description.text);
 		Assert.True(Ui.driving_licence_sources.image_dream.gameObject.activeSelf);
 		Assert.Equal(1f, Objectives.needs.amount_mood, 1);
+
+		// the last dream, the house, comes true as the others do; then the dream box is gone
+		Scenes.Start_city(() => { PlayerPrefs.SetInt("player_money", 1000000); PlayerPrefs.SetInt("Story_mission", 2); PlayerPrefs.SetInt("id_dream", 2); PlayerPrefs.SetFloat("amount_mood", 0.2f); });
+		Assert.Equal(3, PlayerPrefs.GetInt("id_dream"));
+		Assert.Same(Objectives.dream_manager.dreams[2].sprite, Ui.driving_licence_sources.image_dream.sprite);
+		Assert.True(Ui.driving_licence_sources.image_dream.gameObject.activeSelf);
+		Assert.Equal(1f, Objectives.needs.amount_mood, 1);
+		Assert.False(Objectives.dream_manager.image_dream.transform.parent.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -271,12 +271,14 @@ public class Phone_tests
 	[Fact]
 	public void The_stats_app_shows_the_needs()
 	{
-		City(() => { PlayerPrefs.SetFloat("amount_hungry", 0.45f); PlayerPrefs.SetFloat("amount_energy", 1); PlayerPrefs.SetFloat("amount_mood", 0.1f); });
+		City(() => { PlayerPrefs.SetFloat("amount_hungry", 0.5f); PlayerPrefs.SetFloat("amount_energy", 1); PlayerPrefs.SetFloat("amount_mood", 0.1f); });
+		Game_ui.scr_Objectives_manager.needs.amount_hungry = 0.45f; // the needs have fallen since the load
 		Open_phone();
 		Game_ui.Button_phone(3);
 		Assert.True(Game_ui.panels.phone_stats.activeSelf);
-		Assert.Equal(new[] { "45", "100", "10" }, Game_ui.phone_stats_source.Select(s => s.text_value.text));
-		Assert.Equal(0.45f, Game_ui.phone_stats_source[0].image_progres.fillAmount);
+		var needs = Game_ui.scr_Objectives_manager.needs;
+		Assert.Equal(new[] { needs.amount_hungry, needs.amount_energy, needs.amount_mood }.Select(v => "" + (int)(v * 100)), Game_ui.phone_stats_source.Select(s => s.text_value.text));
+		Assert.Equal(needs.amount_hungry, Game_ui.phone_stats_source[0].image_progres.fillAmount);
 		Game_ui.Button_phone(-2);
 		Assert.False(Game_ui.panels.phone_stats.activeSelf);
 		Assert.True(Game_ui.panels.phone_icons.gameObject.activeSelf);
@@ -391,6 +393,7 @@ public class Phone_tests
 		Camera.main.GetComponent<GameControl>().GetOutVehicle();
 		Engine.Frames(2);
 		Assert.False(Game_ui.panels.vehicleControl.activeSelf);
+		Assert.False(Game_ui.panels.tachometer.activeInHierarchy);
 		Assert.True(Game_ui.panels.playerControl.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}

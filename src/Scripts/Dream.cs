@@ -30,7 +30,7 @@ public class Dream_manager {
 	public void Switch_money_dream () {
 		cur_id_dream++;
 		PlayerPrefs.SetInt("id_dream",cur_id_dream);
-		if(cur_id_dream<dreams.Length){
+		if(cur_id_dream<=dreams.Length){
 			scr_base_Objectives_manager.needs.amount_mood=1f;
 			UI_element user_interface=Camera.main.GetComponent<UI_element>();
 			user_interface.driving_licence_sources.name_buy_building=LanguageManager.Instance.GetTextValue("dream_congratulation");

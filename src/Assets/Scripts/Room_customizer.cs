@@ -418,6 +418,7 @@ if (isCheck_obj_click && Input.GetMouseButtonUp(0))
         if (load_name_material != string.Empty) scr_Room_furniture.Set_new_material(Resources.Load("Prefabs/Room_customization/Materials/" + load_name_material, typeof(Material)) as Material); //Передаем старый материал
         load_name_material = string.Empty; //Очищаем материал для следующей проверки
 
+        scr_Room_furniture.cost = cost; //Цена этого предмета, пока его держим
         Get_sources(); //Растыкаем по местам 
         scr_Room_furniture.Enable_anim(); //Анимация прибытия
 
@@ -525,8 +526,7 @@ public void Buton_events(int id_event)
     {
         if (isNewObj)
         {
-            PlayerPrefs.SetInt("player_money", PlayerPrefs.GetInt("player_money") - cost);
-            scr_Room_furniture.cost = cost;
+            PlayerPrefs.SetInt("player_money", PlayerPrefs.GetInt("player_money") - scr_Room_furniture.cost);
             PlayerPrefs.SetString("id_complete_aim", "0404");
             Save_one_furniture(scr_Room_furniture);
         }

@@ -183,7 +183,7 @@ public class Objectives_manager : MonoBehaviour{
 		dream_manager.Update();
 	}
 
-	void OnDestroy () 
+	public void OnDestroy () 
 	{
 		PlayerPrefs.SetFloat("amount_hungry", needs.amount_hungry);
 		PlayerPrefs.SetFloat("amount_energy", needs.amount_energy);

@@ -330,6 +330,7 @@ public class GameUI : MonoBehaviour {
         {
             panels.phone_icons.gameObject.SetActive(false);
             panels.phone_stats.SetActive(true);
+            scr_Objectives_manager.OnDestroy(); //Записываем потребности, как они есть сейчас
 
             for (int i = 0; i < phone_stats_source.Length; i++)
             {
