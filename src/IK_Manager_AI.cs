@@ -237,7 +237,10 @@ public class IK_Manager_AI : MonoBehaviour
 		
 		if (name_message == "PhoneIdle")
 		{
-			base_IK.talk_phone = (GameObject)Instantiate(Resources.Load("Prefabs/Custimization/Phone_talk"), base_IK.pos_right_hand.position, base_IK.pos_right_hand.rotation, base_IK.pos_right_hand);
+			if (base_IK.pos_right_hand)
+			{
+				base_IK.talk_phone = (GameObject)Instantiate(Resources.Load("Prefabs/Custimization/Phone_talk"), base_IK.pos_right_hand.position, base_IK.pos_right_hand.rotation, base_IK.pos_right_hand);
+			}
 			base_IK.is_IK_PhoneIdle = true;
 		}
 		

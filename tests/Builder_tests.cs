@@ -31,7 +31,7 @@ public class Builder_tests
 	}
 
 	// the player walks away from what he faced, up to a thing from the south, facing it, and presses the pick/drop button
-	static void Use(GameObject thing)
+	static void Use(GameObject thing, bool press = true)
 	{
 		player.transform.position = Builder_job.At(0, -40);
 		Engine.Frame(0.02f);
@@ -39,6 +39,7 @@ public class Builder_tests
 		player.transform.position = new Vector3(b.center.x, 0, b.min.z - 0.4f);
 		player.transform.rotation = Quaternion.identity;
 		Engine.Frame(0.02f);
+		if (!press) return;
 		player.GetComponent<IK_Manager>().Up_Down();
 		Engine.Frame(0.02f);
 	}
@@ -121,6 +122,21 @@ public class Builder_tests
 		Assert.Equal(1f, Ui.speed_time);
 		Assert.Equal(12f, UI_element.time_world_h);
 		Assert.False(Object.FindObjectOfType<Builder_LvL_1_1>());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void The_pick_button_at_an_empty_stock_takes_nothing_and_the_player_may_still_drive()
+	{
+		City();
+		Enter_pointer();
+		var garbage = Object.FindObjectOfType<Builder_LvL_1_1>().garbages[0];
+		Vector3 lying = garbage.transform.position;
+		Use(garbage, false);
+		Use(Site.stocks.garbage_container[0].gameObject);
+		Assert.Equal(lying, garbage.transform.position);
+		Assert.False(player.GetComponent<IK_Manager>().is_Pick_Up);
+		Assert.True(Camera.main.GetComponent<GameControl>().GetInVehicle(GameObject.Find("Car").GetComponent<CarComponents>().handleTrigger));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -371,6 +387,20 @@ public class Builder_tests
 		Assert.Equal(turn, legs.m_MovingTurnSpeed);
 		Engine.Run(3.1f, 0.1f);
 		Assert.True(barrow.GetComponent<Rigidbody>().isKinematic);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void The_barrow_let_go_at_a_stock_is_let_go_as_anywhere()
+	{
+		City(mission: 2);
+		Enter_pointer();
+		var barrow = GameObject.Find("Barrow");
+		Use(barrow);
+		Use(Site.stocks.cement[0].gameObject);
+		Assert.False(barrow.GetComponent<HingeJoint>());
+		Assert.Equal(1f, player.GetComponent<ThirdPersonUserControl>().move_multipler);
+		Assert.False(player.GetComponent<IK_Manager>().is_Pick_Up);
 		Assert.Empty(Engine.Errors);
 	}
 

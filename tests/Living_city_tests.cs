@@ -115,6 +115,23 @@ public class Living_city_tests
 	}
 
 	[Fact]
+	public void One_with_no_hand_set_for_the_phone_still_idles_on_the_phone()
+	{
+		City();
+		Animator anim = null;
+		Engine.Build(() =>
+		{
+			var ik = Living_city.Human("Man_phone", new Vector3(8, 0, -8), Random_Human.Human_type.pedestrian, true).GetComponent<IK_Manager_AI>();
+			ik.base_IK.pos_right_hand = null;
+			ik.animation_play_in_start = "PhoneIdle";
+			anim = ik.GetComponent<Animator>();
+		});
+		Engine.Frame(0.02f);
+		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("PhoneIdle"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void Workers_and_police_wear_their_uniform_and_passers_by_a_hat_or_hair_by_chance()
 	{
 		City();
@@ -266,6 +283,23 @@ public class Living_city_tests
 		Assert.True(Placed("Loot", fell));
 		Assert.Equal(GameObject.Find("RESPAWN").transform.position, walker.transform.position);
 		Assert.Equal(100, walker.HP_enemy);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void A_pedestrian_killed_by_a_knock_down_lies_where_he_fell_until_he_comes_back()
+	{
+		City();
+		var walker = Find<PedestrianController>("Pedestrian");
+		Engine.Run(1);
+		walker.SendMessage("ApplyDamage", 90f);
+		walker.SendMessage("ApplyDamage", 99f);
+		Vector3 fell = walker.transform.position;
+		Engine.Run(4, 0.1f);
+		Assert.True(walker.GetComponent<Rigidbody>().isKinematic);
+		Assert.False(walker.GetComponent<Rigidbody>().useGravity);
+		Engine.Run(6.1f, 0.1f);
+		Assert.True(Placed("Loot", fell));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -95,6 +95,22 @@ public class Police_tests
 	}
 
 	[Fact]
+	public void A_victim_without_the_player_controls_is_let_go_at_the_end_of_the_arrest_clip()
+	{
+		Scenes.Start_city(() => PlayerPrefs.SetInt("Story_mission", 2));
+		Police_victim victim = null;
+		Engine.Build(() => victim = Living_city.Human("Victim", new Vector3(4, 0, 4), Random_Human.Human_type.pedestrian, true).AddComponent<Police_victim>());
+		victim.SendMessage("Take_message_police", 1);
+		Engine.Frame(0.1f);
+		Assert.False(Controls.activeSelf);
+		victim.SendMessage("Event_anim", 2);
+		Engine.Frame(0.1f);
+		Assert.False(victim.GetComponent<Rigidbody>().isKinematic);
+		Assert.True(Controls.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void In_the_car_a_cop_walks_round_to_the_drivers_door_and_the_arrest_ends_at_the_station()
 	{
 		var cops = Police();

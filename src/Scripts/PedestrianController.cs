@@ -42,7 +42,7 @@ public class PedestrianController : MonoBehaviour
 		
 		private void UpdateSpeed(out float carSpeed)
 		{
-			carSpeed = this.body.velocity.z;
+			carSpeed = my_transform.InverseTransformDirection(this.body.velocity).z;
 		}
 
 		private void OnAIUpdate(float steering, float brake, float throttle, bool isUpSideDown)
@@ -127,8 +127,10 @@ public class PedestrianController : MonoBehaviour
 		}
 		IEnumerator drop_false(){
 			yield return new WaitForSeconds(3.5f);
-			body.useGravity=true;
-			body.isKinematic=false;
+			if(HP_enemy>0){
+				body.useGravity=true;
+				body.isKinematic=false;
+			}
 			my_transform.GetComponent<CapsuleCollider>().isTrigger=false;
 			drop=false;
 		}

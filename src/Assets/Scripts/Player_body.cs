@@ -49,6 +49,7 @@ public class Player_body : MonoBehaviour
 
 	public void Clothe(int id_body, int id_material)
 	{
+		id_mats[id_body] = id_material;
 		mats[id_body] = (Resources.Load("Materials/male_" + id_material) as Material);
 		mesh.materials = mats;
 		Resources.UnloadUnusedAssets();

@@ -102,6 +102,7 @@ public class IK_Manager : MonoBehaviour
 
                         is_can_pick_up = false;
                         obj = null;
+                        temp_obj = null;
                     }
                     if (stock)
                     {
@@ -161,7 +162,7 @@ public class IK_Manager : MonoBehaviour
                 }
                 else
                 {
-                    if (_hit.collider.gameObject.tag != "Stock" & _hit.collider.gameObject.tag != "Pick_up" & _hit.distance > 1)
+                    if (_hit.collider.gameObject.tag != "Stock" & _hit.collider.gameObject.tag != "Pick_up" | _hit.distance > 1)
                     {
                         is_can_pick_up = false;
                         stock = null;
@@ -431,9 +432,8 @@ public class IK_Manager : MonoBehaviour
             {
                 type_pick_up = obj.GetComponent<Pull_up_object>().type;
             }
+            scr_DriveVehicle.enabled = false;
         }
-
-        scr_DriveVehicle.enabled = false;
 
     }
     public void Button_Down()
@@ -461,7 +461,7 @@ public class IK_Manager : MonoBehaviour
 
             }
 
-            if (stock)
+            if (stock && obj.GetComponent<Pick_up_object>())
             {
                 if (stock.type == Type_pick_Obj.ConcreteMixer)
                 {

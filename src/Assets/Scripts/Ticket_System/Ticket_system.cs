@@ -36,6 +36,14 @@ public class Ticket_system : MonoBehaviour {
     public void Remove_Ticket(int id_remove)
     {
         tickets.RemoveAt(id_remove);
+        for (int i = 0; i < tickets.Count; i++)
+        {
+            tickets[i].id_Ticket = i;
+        }
+        if (id_remove <= cur_id_interaction_ticket)
+        {
+            cur_id_interaction_ticket--;
+        }
     }
 
     public void Take_Ticket(int id_taker)

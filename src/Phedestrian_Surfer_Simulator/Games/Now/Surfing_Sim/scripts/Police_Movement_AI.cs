@@ -57,8 +57,9 @@ public class Police_Movement_AI : MonoBehaviour
             isMove = false;
             if (isRandom_patrol)
             {
-                transform.position = patrol_point[Random.Range(0, patrol_point.Length)].position;
-                transform.rotation = patrol_point[Random.Range(0, patrol_point.Length)].rotation;
+                int id_rand = Random.Range(0, patrol_point.Length);
+                transform.position = patrol_point[id_rand].position;
+                transform.rotation = patrol_point[id_rand].rotation;
             }
             else
             {

@@ -81,8 +81,11 @@ public class Police_victim : MonoBehaviour
         if(id_anim == 2)            //end police anim
         {
             my_rigidbody.isKinematic = false;
-            scr_ThirdPersonUserControl.isCanInput = true;
-            GetComponent<ThirdPersonCharacter>().isApplyRootMotion = false;
+            if (scr_ThirdPersonUserControl)
+            {
+                scr_ThirdPersonUserControl.isCanInput = true;
+                GetComponent<ThirdPersonCharacter>().isApplyRootMotion = false;
+            }
             Camera.main.GetComponent<GameUI>().isHide_Controls = false;
         }
         if(id_anim == 3)           //Delete button get out the car
