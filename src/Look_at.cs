@@ -23,9 +23,9 @@ public class Look_at : MonoBehaviour
 	
 	void OnBecameInvisible()
 	{
-		// If dont find for render Canvas disabled
+		// If dont find for render Canvas disabled, unless it follows a target
 		
-		enabled = false;
+		enabled = Pos_target;
 	}
 		
 	void Update()

@@ -242,6 +242,20 @@ public class Apartment_tests
 	}
 
 	[Fact]
+	public void Leaving_edit_mode_while_the_camera_flies_to_a_room_stops_the_flight()
+	{
+		City(1000);
+		var room = Walk_in();
+		room.EditMode();
+		room.rooms[0].Button_event(1);
+		room.EditMode();
+		room.EditMode();
+		Engine.Frames(3);
+		Assert.Equal(room.pos_camera.position, Camera.main.transform.position);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void An_item_is_not_set_over_other_furniture_into_a_wall_or_on_what_is_not_a_table()
 	{
 		City(2000, furnished[0]);

@@ -371,6 +371,23 @@ public class Living_city_tests
 	}
 
 	[Fact]
+	public void T_drops_the_trailer_whose_connector_slipped_out_and_back_in()
+	{
+		City();
+		var trailer = Find<Trailer>("Hitch");
+		var connector = GameObject.Find("Car/Trailer_connector").GetComponent<Collider>();
+		trailer.SendMessage("OnTriggerEnter", connector);
+		Input.PressKey(KeyCode.T);
+		Engine.Frame(0.02f);
+		trailer.SendMessage("OnTriggerExit", connector);
+		trailer.SendMessage("OnTriggerEnter", connector);
+		Input.PressKey(KeyCode.T);
+		Engine.Frame(0.02f);
+		Assert.Null(trailer.transform.parent.GetComponent<HingeJoint>());
+		Assert.True(trailer.support.All(s => s.enabled));
+	}
+
+	[Fact]
 	public void The_arrows_point_at_their_targets_and_the_tracker_shows_the_distance_or_holds_to_the_screen_edge()
 	{
 		City();
@@ -406,6 +423,19 @@ public class Living_city_tests
 		Assert.Equal(0.7f, tracker.indicator_target.localScale.x);
 		Assert.False(tracker.text_distance.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void An_arrow_out_of_view_keeps_over_its_moving_target()
+	{
+		City();
+		var arrow = Camera.main.GetComponent<Pool>().Instantiate_obj("Arrow").GetComponent<Look_at>();
+		arrow.Pos_target = Player;
+		Engine.Frames(2);
+		arrow.SendMessage("OnBecameInvisible");
+		Player.transform.position += new Vector3(30, 0, 0);
+		Engine.Frames(2);
+		Assert.Equal(Player.transform.position + Vector3.up * arrow.Height_offset, arrow.transform.position);
 	}
 
 	[Fact]

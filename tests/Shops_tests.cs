@@ -222,7 +222,7 @@ public class Shops_tests
 		Engine.Run(1);
 		Assert.Equal(10, Mathf.DeltaAngle(before, platform.eulerAngles.y), 1);
 		before = platform.eulerAngles.y;
-		Input.SetTouches(new Touch { phase = TouchPhase.Began, deltaPosition = new Vector2(-20, 0) });
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(-20, 0) });
 		Engine.Frame(0.02f);
 		Input.SetTouches();
 		Assert.Equal(15.8f, Mathf.DeltaAngle(before, platform.eulerAngles.y), 1);

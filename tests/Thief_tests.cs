@@ -376,6 +376,29 @@ public class Thief_tests
 	}
 
 	[Fact]
+	public void A_house_door_leading_out_through_a_hall_opens_the_hall_again_once_the_player_walks_off()
+	{
+		City(lvl: 1, exp: 50);
+		var load = Ask_dealer();
+		var door = Object.FindObjectOfType<Mission_stealing>().warps[1];
+		var hall = Build_helpers.Obj("Hall");
+		hall.transform.position = door.transform.position + Vector3.right * 10;
+		Buildings.Circle(hall);
+		door.intermediate_Warp_Room = hall.AddComponent<Warp_Room_stealing>().transform;
+		Walk_out(load.scr_Warp_Room);
+		Engine.Frame(0.02f);
+		B.Enter(door, Player);
+		Engine.Run(0.4f);
+		Walk_out(door.temp.transform.Find("WarpPoint"));
+		Assert.Equal(hall.transform.position, Player.transform.position);
+		Player.transform.position += Vector3.back * 3;
+		Engine.Frame(0.02f);
+		Assert.True(hall.GetComponent<Warp_Room_stealing>().isWarp);
+		Assert.True(hall.transform.Find("Enter_Circle").GetComponent<MeshRenderer>().enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void The_dealer_turns_away_a_thief_short_of_a_demand_and_by_day_asks_to_come_at_night()
 	{
 		City(exp: 20, hour: 12, garbager: 0);

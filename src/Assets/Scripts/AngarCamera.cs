@@ -36,7 +36,7 @@ public class AngarCamera : MonoBehaviour
 
 
 
-		if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
+		if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
 		{
 
 			touchDeltaPosition = Input.GetTouch(0).deltaPosition;

@@ -743,6 +743,7 @@ public void EditMode()
                     scr_Room_Sources.flor.SetActive(false);
                     scr_Room_Sources.panel_object.SetActive(false);
                 scr_Room_Sources = null; //Если нажимаем назад о с компа, то удаляем последний объект
+                isLerp_cam_to_Room = false; //Камера больше не едет к комнате
                 }
                 if (target) Buton_events(4); //Отмена: новый удаляем, купленный возвращаем
 

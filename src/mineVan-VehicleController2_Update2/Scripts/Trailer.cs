@@ -26,7 +26,7 @@ public class Trailer : MonoBehaviour
 
 	void Connect()
 	{
-		if(isCanConnect)
+		if(isCanConnect && !isConnect)
 		{
 			CreateHingleJoint();
 			hingeJoint.connectedBody = carRB;
@@ -40,6 +40,7 @@ public class Trailer : MonoBehaviour
 		else
 		{
 			isConnect = false;
+			isCanConnect = carRB != null;
 			Destroy(hingeJoint);
 			for(int i= 0; i < support.Length; i++)
 				support[i].enabled = true;

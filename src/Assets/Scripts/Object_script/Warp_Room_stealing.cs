@@ -68,6 +68,7 @@ public class Warp_Room_stealing : MonoBehaviour
 				Warp2 = Point2.gameObject.GetComponent<Warp_Room_stealing>();
 				Warp2.isWarp = false;
 				Warp2._resp = true;
+				Warp2.player=player;
 
 				Camera.main.GetComponent<GameUI>().mapUI.mini_map_black.gameObject.SetActive(false);
 			}else
