@@ -15,6 +15,7 @@ namespace Host
 		public static void Build()
 		{
 			var sun = Obj("Directional Light").AddComponent<Light>();
+			sun.type = LightType.Directional;
 			sun.intensity = 0.9f;
 			var canvas = Ui("Canvas", null);
 			canvas.AddComponent<Canvas>();

@@ -56,6 +56,7 @@ public class Warp_Room : MonoBehaviour {
         if (isWarp && other.gameObject.tag == "Player")
 		{
 			player = other.gameObject ;
+            StopCoroutine("Warp_in_time");
             StartCoroutine("Warp_in_time", 0.3f);
             anim_warp.Play("Locate");
         } 

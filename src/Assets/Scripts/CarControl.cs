@@ -124,7 +124,7 @@ public class CarControl : MonoBehaviour
 		if (motorInput < 0 && Speed > 20) { //brake when 'stopping'
 			Wheel_coll[2].brakeTorque = 100;
 			Wheel_coll[3].brakeTorque = 100;
-		}else{
+		}else if(controlsEnabled || trafficAI!=null){
 			Wheel_coll[2].brakeTorque = 0;
 			Wheel_coll[3].brakeTorque = 0;
 			

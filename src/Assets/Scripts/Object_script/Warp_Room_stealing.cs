@@ -44,6 +44,7 @@ public class Warp_Room_stealing : MonoBehaviour
 			if(other.gameObject.tag == "Player")
 			{
 				player = other.gameObject;
+				StopCoroutine("Warp_in_time");
 				StartCoroutine("Warp_in_time",0.3f);
 
 				a.Play("Locate");

@@ -139,7 +139,7 @@ public class map_generator : MonoBehaviour
 							
 						new_id_cells [4] = temp_id_cells [temp_id_rotation - 2 == -2 ? 6 : temp_id_rotation - 2 == -1 ? 7 : temp_id_rotation - 2];
 						new_id_cells [5] = temp_id_cells [temp_id_rotation + 2 == 9 ? 1 : temp_id_rotation + 2 == 8 ? 0 : temp_id_rotation + 2];
-						new_id_cells [4] = temp_id_cells [8];
+						new_id_cells [3] = temp_id_cells [8];
 						if (isDebug_mod) {
 							Debug.Log (temp_id_rotation - 2 == -2 ? 6 : temp_id_rotation - 2 == -1 ? 7 : temp_id_rotation - 2);
 							Debug.Log (temp_id_rotation - 1 == -1 ? 7 : temp_id_rotation - 1);
@@ -458,7 +458,7 @@ public class map_generator : MonoBehaviour
             }
 
 			if (!isFind) {								// Если свободного обьекта нет, то создать новый из entity
-				if (Application.platform == RuntimePlatform.WindowsEditor) 
+				if (Application.isEditor) 
 				{
 					pool [id_main_pool].objects.Add (Instantiate (Resources.Load ("Prefabs/Map_generator/"+name_prefab), unused_position, Quaternion.identity, this.transform) as GameObject);
 				}
