@@ -44,6 +44,7 @@ public class Warp_Room_stealing : MonoBehaviour
 			if(other.gameObject.tag == "Player")
 			{
 				player = other.gameObject;
+				StopCoroutine("Warp_in_time");
 				StartCoroutine("Warp_in_time",0.3f);
 
 				a.Play("Locate");
@@ -68,6 +69,7 @@ public class Warp_Room_stealing : MonoBehaviour
 				Warp2 = Point2.gameObject.GetComponent<Warp_Room_stealing>();
 				Warp2.isWarp = false;
 				Warp2._resp = true;
+				Warp2.player=player;
 
 				Camera.main.GetComponent<GameUI>().mapUI.mini_map_black.gameObject.SetActive(false);
 			}else
