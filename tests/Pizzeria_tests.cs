@@ -339,4 +339,25 @@ public class Pizzeria_tests
 		Assert.Equal("Message_Enable", Anim_state(Ui.text_message.transform.parent.GetComponent<Animator>()));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void Plain_texts_alone_or_longer_than_the_sources_talk_advise_and_stay_on_the_last()
+	{
+		City();
+		var messages = new Mission_Message { key_localize_message_text = new string[0], message_sources = new Mission_Message.Message_source[0], test_message_text = new[] { "Hello", "Eat something" } };
+		messages.SendMessage_text(false, Ui, 0, true);
+		Assert.Equal("Hello", Ui.text_talking.text);
+		Engine.Run(6.5f, 0.1f);
+		Assert.False(Ui.text_talking.transform.parent.gameObject.activeSelf);
+		messages.Send_Advise(1);
+		Assert.Equal("Eat something", Ui.text_message.text);
+		Assert.Equal("Message_Enable", Anim_state(Ui.text_message.transform.parent.GetComponent<Animator>()));
+
+		messages = new Mission_Message { key_localize_message_text = new[] { "Pizza_message_0", "Pizza_message_1" }, test_message_text = new string[3], message_sources = Enumerable.Range(0, 2).Select(i => new Mission_Message.Message_source()).ToArray() };
+		for (int i = 0; i < 3; i++) messages.SendMessage_text(false, Ui);
+		Assert.Equal("Put the pizza into the box on the scooter", Ui.text_message.text);
+		messages.SendMessage_text_fail();
+		Assert.Equal("Put the pizza into the box on the scooter", Ui.text_message.text);
+		Assert.Empty(Engine.Errors);
+	}
 }

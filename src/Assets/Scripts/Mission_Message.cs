@@ -79,7 +79,7 @@ public class Mission_Message
                 }
             }
 
-            for (int i = 0; i < test_message_text.Length; i++)
+            for (int i = 0; i < test_message_text.Length && i < key_localize_message_text.Length; i++)
             {
                 if (key_localize_message_text[i] != string.Empty)
                 {
@@ -133,7 +133,7 @@ public class Mission_Message
 
         if (!isFinish)
         {
-            if (cur_id_text < test_message_text.Length - 1 || cur_id_text < message_sources.Length - 1)
+            if (cur_id_text < (message_sources.Length > 0 ? message_sources.Length : test_message_text.Length) - 1)
             {
                 cur_id_text++;
 
@@ -195,7 +195,7 @@ public class Mission_Message
             Initialize();
         }
 
-        if (cur_id_text < test_message_text.Length - 1)
+        if (cur_id_text < test_message_text.Length - 1 && (message_sources.Length == 0 || cur_id_text < message_sources.Length - 1))
         {
             cur_id_text++;
 
@@ -311,12 +311,13 @@ public class Mission_Message
             isAddedListener = true;
         }
 
-        if (!message_sources[cur_id_text].isIgnore_timer)
+        if (message_sources.Length == 0 || !message_sources[cur_id_text].isIgnore_timer)
         {
             yield return new WaitForSecondsRealtime(6f);
             fon_text_talking.SetActive(false);
         }
 
+        coroutine_talking = null;
 
     }
 
