@@ -114,6 +114,19 @@ public class City_tests
 	}
 
 	[Fact]
+	public void Two_aims_completed_while_the_mood_rises_both_make_way_for_new_ones()
+	{
+		Scenes.Start_city(() => { PlayerPrefs.SetInt("player_money", 1000); PlayerPrefs.SetInt("Story_mission", 4); });
+		Engine.Run(21, 0.1f);
+		PlayerPrefs.SetString("id_complete_aim", Objectives.id_aim[2]);
+		Engine.Frame(0.02f);
+		PlayerPrefs.SetString("id_complete_aim", Objectives.id_aim[1]);
+		Engine.Run(40, 0.1f);
+		Assert.DoesNotContain("-2", Objectives.id_aim.Skip(1));
+		Assert.True(Objectives.aim_sources[1].image_aims.enabled && Objectives.aim_sources[2].image_aims.enabled);
+	}
+
+	[Fact]
 	public void A_work_aim_is_one_of_the_jobs_done()
 	{
 		int work_aims = 0;

@@ -520,6 +520,30 @@ public class Thief_tests
 	}
 
 	[Fact]
+	public void Leaving_the_job_while_the_police_are_called_brings_no_police_to_the_next_one()
+	{
+		City(lvl: 2, exp: 50, tut_steal: 6);
+		Ask_dealer();
+		var mission = Object.FindObjectOfType<Mission_stealing>();
+		var noise = House(2, true, false);
+		B.Step_on(noise.triggers[1].GetComponent<Pointer>());
+		Player.GetComponent<Rigidbody>().velocity = new Vector3(5, 0, 0);
+		Engine.Frames(400);
+		Assert.True(Mission_stealing.isEnable_cops);
+		B.Step_on(mission.pointer_exit.transform);
+		Engine.Frame(0.02f);
+		Assert.False(mission);
+
+		B.Walk_out();
+		Ask_dealer();
+		mission = Object.FindObjectOfType<Mission_stealing>();
+		Engine.Run(21, 0.1f);
+		Assert.All(mission.cops, c => Assert.False(c.gameObject.activeSelf));
+		Assert.Equal(Text("Steal_message_0"), Ui.text_message.text);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void An_opened_door_sets_the_alarm_off_and_its_end_calls_the_police_through_the_noise_meter()
 	{
 		City(lvl: 2, exp: 50, tut_steal: 6);

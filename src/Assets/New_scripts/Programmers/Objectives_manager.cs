@@ -156,7 +156,7 @@ public class Objectives_manager : MonoBehaviour{
 			needs.Update();
 		}
 
-		if(!panel_congratulation.activeSelf)
+		if(!panel_congratulation.activeSelf && !isAim_disable)
 		{
 			id_complete_aim=PlayerPrefs.GetString("id_complete_aim");
 			for(int i=0;i<id_aim.Length;i++)

@@ -249,6 +249,7 @@ public class Mission_stealing : MonoBehaviour
         // Восстановить костюм.
         scr_UI_element.player.GetComponent<Player_body>().Load_Clothes();
         isMission = false;
+        isEnable_cops = false;
         scr_UI_element.isMission = false;
         scr_UI_element.Enable_Warps(true);
         scr_UI_element.player.SendMessage("Active_Mission", false);
