@@ -20,7 +20,7 @@ public class Driving_school_tests
 	// the licence bought at the desk, the player through the exam door
 	static Driving_School_exam Exam(int licence)
 	{
-		var school = Desk();
+		var school = Desk(save: () => { if (licence > 0) PlayerPrefs.SetInt("DrLicence" + (licence - 1), 3); });
 		school.Change_licence(licence);
 		school.Button_event(1);
 		Engine.Frames(2);
@@ -100,6 +100,18 @@ public class Driving_school_tests
 		Assert.False(Game_ui.isHide_Controls);
 		Assert.Equal(-1, PlayerPrefs.GetInt("CurDrivingExam"));
 		Assert.Equal(0, PlayerPrefs.GetInt("DrLicence0"));
+	}
+
+	[Fact]
+	public void The_desk_sells_no_licence_before_the_licence_it_needs()
+	{
+		var school = Desk(money: 2000);
+		school.Change_licence(1);
+		school.Button_event(1);
+		Assert.Equal(2000, PlayerPrefs.GetInt("player_money"));
+		Assert.Equal(0, PlayerPrefs.GetInt("DrLicence1"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("CurDrivingExam"));
+		Assert.True(school.ui_panel_driving_school_room.gameObject.activeSelf);
 	}
 
 	[Fact]

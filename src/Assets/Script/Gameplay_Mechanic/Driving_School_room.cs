@@ -243,7 +243,7 @@ public class Driving_School_room : MonoBehaviour {
             {
                 Button_event(2);
             }
-            else
+            else if (licences[temp_id_licence].need_lvl == 0 || PlayerPrefs.GetInt("DrLicence" + licences[temp_id_licence].id_element_licence_need) == 3) //есть ли нужная лицензия
             {
                 //если достаточно средств
                 if (PlayerPrefs.GetInt("player_money") >= licences[temp_id_licence].cost)
