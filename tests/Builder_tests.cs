@@ -294,6 +294,22 @@ public class Builder_tests
 	}
 
 	[Fact]
+	public void A_mixer_standing_as_its_boxes_is_put_together_from_three()
+	{
+		City(mission: 2);
+		Enter_pointer();
+		Concrete_Mixer site_mixer = Site.concrete_Mixers[0];
+		site_mixer.GetComponent<Obj_stock>().type = Type_pick_Obj.ConstructionBox;
+		var mixer = Object.Instantiate(site_mixer.gameObject).GetComponent<Concrete_Mixer>();
+		site_mixer.gameObject.SetActive(false);
+		Engine.Frame(0.02f);
+		for (int i = 0; i < 3; i++) Bring("ConstructionBox", mixer.gameObject);
+		Engine.Frame(0.02f);
+		Assert.Equal(Type_pick_Obj.ConcreteMixer, mixer.GetComponent<Obj_stock>().type);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void Element_states_come_back_at_the_next_start_and_laid_concrete_asks_to_remove_the_formwork()
 	{
 		City(mission: 2, save: () => { PlayerPrefs.SetInt("build_element00", 5); PlayerPrefs.SetInt("build_element10", 3); PlayerPrefs.SetInt("build_element20", 1); });

@@ -70,6 +70,9 @@ public class Concrete_Mixer : MonoBehaviour {
 
         ZeroingCount();
 
+        if (scr_Obj_stock.type == Type_pick_Obj.ConstructionBox)
+            state = 0;
+
         buckets_position = new Vector3[buckets.Length];
         buckets_rotation = new Quaternion[buckets.Length];
 
