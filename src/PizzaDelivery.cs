@@ -153,6 +153,7 @@ public class Pizza : MonoBehaviour
 			temp_pizza.transform.position = pizza_point.position;
 			temp_pizza.transform.rotation = pizza_point.rotation;
 			Steps (1);
+			return;
 		}
 
 		if (cur_step > 0 & cur_step < 8)
@@ -177,6 +178,7 @@ public class Pizza : MonoBehaviour
 				arrow_one.gameObject.SetActive (false);
 				pizza_points [id_taker].point_scooter.SetActive (true);
 				Steps (3);
+				return;
 			}
 			else
 			{

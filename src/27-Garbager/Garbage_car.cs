@@ -267,6 +267,7 @@ public class Garbage_car : MonoBehaviour
             car_enter_triggers[0].SetActive(true);
             car_enter_triggers[1].SetActive(true);
             Steps(-1);
+            return;
         }
 
         //Сброс
@@ -297,6 +298,7 @@ public class Garbage_car : MonoBehaviour
             { dump_parking_place.SetActive(false); }
 
             Steps(0);
+            return;
         }
 
         if (cur_step == 0)
@@ -340,7 +342,7 @@ public class Garbage_car : MonoBehaviour
             { temp_arrow.gameObject.SetActive(false); }
 
             if (image_load.fillAmount == 1f)
-            { Steps(5); }
+            { Steps(5); return; }
             else
             { message_manager.SendMessage_text(false, this, 0, false); }
 

@@ -227,6 +227,7 @@ public class Tuttorial_steal : MonoBehaviour {
 			camera_manager.Stop_Lerp_Camera(0);
 			message_manager.Hide_Talking();
 			Steps(1);
+			return;
 		}
 		}
 		if(cur_step == 1){
@@ -248,6 +249,7 @@ public class Tuttorial_steal : MonoBehaviour {
 		if(isTest){
 			camera_manager.Stop_Lerp_Camera(1);
 			Steps(3);
+			return;
 		}
 		}
 		if(cur_step == 3){
