@@ -236,7 +236,7 @@ public class Driving_school_tests
 		}
 		Assert.Equal("Cones: 4", exam.text_cones.text);
 		Assert.Same(bike, GameObject.Find("Exam_bike(Clone)"));
-		Assert.Equal(exam.point_vehicle.position, bike.transform.position);
+		Assert.Equal(exam.point_vehicle.position + exam.requirements[0].spawn_offset, bike.transform.position);
 		exam.Skip_talk();
 		Engine.Frames(2);
 		Get_in(bike);

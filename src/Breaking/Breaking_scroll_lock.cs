@@ -56,7 +56,7 @@ public class Breaking_scroll_lock : MonoBehaviour
                 scroll_codes[i] = Random.Range(0, 25);
                 isDuplicate = false;
                 if (i > 0)
-                    for (int j = 0; j < scroll_codes.Length; j++)
+                    for (int j = 0; j < i; j++)
                         if (j != i & scroll_codes[j] == scroll_codes[i]) isDuplicate = true;
             } while (isDuplicate);
         }

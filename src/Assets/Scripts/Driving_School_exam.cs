@@ -125,7 +125,7 @@ public class Driving_School_exam : MonoBehaviour {
             }
             else
             {
-                exam_vehicle.position = point_vehicle.position;
+                exam_vehicle.position = point_vehicle.position + requirements[cur_exam].spawn_offset;
                 exam_vehicle.rotation = point_vehicle.rotation;
             }
 

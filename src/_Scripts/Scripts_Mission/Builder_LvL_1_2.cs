@@ -171,6 +171,7 @@ public class Builder_LvL_1_2 : MonoBehaviour {
                 arrow_one.Height_offset = 3f;
             }else if(!temp_canister.activeSelf) { 
                 scr_Build_info.stocks.canisters[0].isPickable = true;
+                temp_canister = null;
                 arrow_one.Pos_target = scr_Build_info.stocks.canisters[0].gameObject;
                 arrow_one.Height_offset = 3f;
             }
