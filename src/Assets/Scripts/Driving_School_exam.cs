@@ -45,6 +45,8 @@ public class Driving_School_exam : MonoBehaviour {
 
     private bool isFinish;
 
+    private bool isWarp_out;
+
     public UnityEngine.UI.Text text_timer;
     public UnityEngine.UI.Text text_cones;
     public Animator anim_exam_panel;
@@ -322,8 +324,9 @@ public class Driving_School_exam : MonoBehaviour {
         //обработка для завершения мини-игры
         if (isFinish)
         {
-            if (!scr_UI_element.driving_licence_sources.anim_driving_licence_cong.gameObject.activeSelf)
+            if (!isWarp_out && !scr_UI_element.driving_licence_sources.anim_driving_licence_cong.gameObject.activeSelf)
             {
+                isWarp_out = true;
                 scr_UI_element.anim_image_warp.Play("Locate");
                 StartCoroutine(Warp_in_time(0.3f));
                 scr_GameUI.mapUI.mini_map_black.gameObject.SetActive(false);
