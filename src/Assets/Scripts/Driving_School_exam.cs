@@ -123,7 +123,7 @@ public class Driving_School_exam : MonoBehaviour {
         {
             if (!exam_vehicle)
             {
-                exam_vehicle = ((GameObject)Instantiate(requirements[cur_exam].vehicle_prefab, point_vehicle.position + requirements[cur_exam].spawn_offset, point_vehicle.rotation)).transform;
+                exam_vehicle = Instantiate(requirements[cur_exam].vehicle_prefab, point_vehicle.position + requirements[cur_exam].spawn_offset, point_vehicle.rotation).transform;
             }
             else
             {
@@ -453,7 +453,7 @@ public class Driving_School_exam : MonoBehaviour {
 
         scr_UI_element.anim_image_warp.Play("Location_very_long_disable");
 
-        GameObject copy_room = (GameObject)Instantiate(((GameObject)Resources.Load("Prefabs/Rooms/Driving_school_exam_place")), this.transform.position, Quaternion.identity);
+        GameObject copy_room = Instantiate((GameObject)Resources.Load("Prefabs/Rooms/Driving_school_exam_place"), this.transform.position, Quaternion.identity);
         Warp_Room copy_room_script = copy_room.transform.FindChild("WarpPoint").GetComponent<Warp_Room>();
         copy_room_script.Point2 = scr_Warp_Room.Point2;
         copy_room_script.transform.FindChild("Enter_Circle").GetComponent<MeshRenderer>().enabled = false;
