@@ -63,7 +63,7 @@ public class Generator : MonoBehaviour
 
 	public void Plant_generator()
 	{
-		base.tag = "Stock";
+		tag = "Stock";
 		fuel_Empty.gameObject.SetActive(true);
 	}
 
