@@ -77,7 +77,7 @@ public class Obj_stock : MonoBehaviour {
 			}
 			else
 			{
-				if(type_obj_pick==4)
+				if(type_obj_pick==(int)Type_pick_Obj.Concrete)
 				{
 					transform.parent.parent.SendMessage ("Add_Concrete");
 				}
@@ -120,7 +120,7 @@ public class Obj_stock : MonoBehaviour {
 				obj.SetActive(false);
 				obj.transform.SetParent(transform);
 		}
-		if(type == Type_pick_Obj.Generator && type_obj_pick==5)
+		if(type == Type_pick_Obj.Generator && type_obj_pick==(int)Type_pick_Obj.Canister)
 		{
 			obj.SetActive(false);
 			SendMessage ("Refill");
