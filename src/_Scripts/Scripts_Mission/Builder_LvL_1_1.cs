@@ -137,7 +137,7 @@ public class Builder_LvL_1_1 : MonoBehaviour {
         {
             if (arrow_one) { arrow_one.gameObject.SetActive(false); }
 
-            bool _bool = false;
+            bool isGarbage_left = false;
             for (int i = 0; i < garbages.Length; i++)
             {
                 arrows[i] = pool.Instantiate_obj("Arrow").GetComponent<Look_at>();
@@ -145,12 +145,12 @@ public class Builder_LvL_1_1 : MonoBehaviour {
                 {
                     arrows[i].Pos_target = garbages[i];
                     arrows[i].Height_offset = 1.5f;
-                    _bool = true;
+                    isGarbage_left = true;
                 }
                 else { arrows[i].gameObject.SetActive(false); }
             }
 
-            if (!_bool) { concrete_Mixer.gameObject.SetActive(true); trailer_stock.collection[0].isPickable = true; trailer_stock.Count = concrete_Mixer.maxCount; Steps(-3); }
+            if (!isGarbage_left) { concrete_Mixer.gameObject.SetActive(true); trailer_stock.collection[0].isPickable = true; trailer_stock.Count = concrete_Mixer.maxCount; Steps(-3); }
         }
 
         if (id_step == 2)
@@ -265,15 +265,15 @@ public class Builder_LvL_1_1 : MonoBehaviour {
         // Считаем все stock
         if (id_step == 7)
         {
-            bool _bool = false;
+            bool isStock_left = false;
             if (temp_box && !temp_box.activeSelf) { temp_box = null; }
             for (int i = 0; i < stocks.Length; i++)
             {
                 if (arrows2[i]) { arrows2[i].gameObject.SetActive(false); }
-                if (stocks[i].gameObject.activeSelf) { _bool = true; }
+                if (stocks[i].gameObject.activeSelf) { isStock_left = true; }
             }
 
-            if (!_bool)
+            if (!isStock_left)
             {
                 scr_Build_info.stocks.wood[0].text_count.transform.parent.parent.gameObject.SetActive(true);
                 car_stock.collection[1].count_obj = 6;

@@ -133,14 +133,14 @@ public class Builder_LvL_1_2 : MonoBehaviour {
 
 
 
-            int _i = 0;
+            int full_stocks = 0;
             if (scr_Build_info.stocks.cement[0].Count == 2)
-            { _i++; }
+            { full_stocks++; }
             if (scr_Build_info.stocks.sand[0].Count == 2)
-            { _i ++; }
+            { full_stocks ++; }
             if (scr_Build_info.stocks.stone[0].Count == 3)
-            { _i ++; }
-            if (_i == 3) {
+            { full_stocks ++; }
+            if (full_stocks == 3) {
             scr_Build_info.concrete_Mixers[0].text_need_energy.transform.parent.parent.gameObject.SetActive(true);
             scr_Build_info.stocks.canisters[0].isPickable = true;
                 generator.fuel_Empty.gameObject.SetActive(true);
@@ -240,7 +240,7 @@ public class Builder_LvL_1_2 : MonoBehaviour {
         if (id_step == 11) {
             if (arrow_one) { arrow_one.gameObject.SetActive(false); }
 
-            bool _bool = false;
+            bool isGarbage_left = false;
             for (int i = 0; i < garbages.Length; i++)
             {
                 arrows[i] = pool.Instantiate_obj("Arrow").GetComponent<Look_at>();
@@ -248,12 +248,12 @@ public class Builder_LvL_1_2 : MonoBehaviour {
                 {
                     arrows[i].Pos_target = garbages[i];
                     arrows[i].Height_offset = 1.5f;
-                    _bool = true;
+                    isGarbage_left = true;
                 }
                 else { arrows[i].gameObject.SetActive(false); }
             }
 
-            if (!_bool) { Finish(); Steps(-13); }
+            if (!isGarbage_left) { Finish(); Steps(-13); }
         }
         if (id_step == 12) {
             for (int i = 0; i < arrows.Length; i++) { arrows[i].gameObject.SetActive(false); }
