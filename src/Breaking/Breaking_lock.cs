@@ -40,10 +40,10 @@ public class Breaking_lock : MonoBehaviour
         panel_UI_breking_lock.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         panel_UI_breking_lock.gameObject.SetActive(true);
 
-        int qqq = PlayerPrefs.GetInt("Thieflvl");
-        if (qqq == 0) difficult_lvl = 3;
-        else if (qqq == 1) difficult_lvl = 4;
-        else if (qqq == 2) difficult_lvl = 5;
+        int thief_lvl = PlayerPrefs.GetInt("Thieflvl");
+        if (thief_lvl == 0) difficult_lvl = 3;
+        else if (thief_lvl == 1) difficult_lvl = 4;
+        else if (thief_lvl == 2) difficult_lvl = 5;
         else difficult_lvl = locks.Length;
 
         isStart = false;
@@ -55,7 +55,7 @@ public class Breaking_lock : MonoBehaviour
             if (i < difficult_lvl)
             {
                 if (isTest)
-                    locks[i].complete_range_value = (float)15;
+                    locks[i].complete_range_value = 15;
 
                 locks[i].percent_line_y = UnityEngine.Random.Range(20, 70);
 

@@ -165,9 +165,9 @@ public class Breaking_scroll_lock : MonoBehaviour
                 {
                     image_switches[i].CrossFadeAlpha(0, 0, true);
                 }
-                int qqq = Random.Range(0, image_switches.Length);
-                image_switches[qqq].CrossFadeAlpha(1, 0, true);
-                image_switches[qqq].CrossFadeAlpha(0, 0.5f, true);
+                int id_switch = Random.Range(0, image_switches.Length);
+                image_switches[id_switch].CrossFadeAlpha(1, 0, true);
+                image_switches[id_switch].CrossFadeAlpha(0, 0.5f, true);
             }
             anim_text_numbers[cur_scroll].Play("Empty");
             anim_text_numbers[cur_scroll].Play("Scale_text");
