@@ -8,7 +8,7 @@ public class Warp_Room_stealing : MonoBehaviour
 	[HideInInspector]public Warp_Room_stealing Warp2;
 	[HideInInspector]public GameObject temp;
 	public string WarpName;
-	private Animator a;
+	private Animator anim_image_warp;
 	[HideInInspector]public MeshRenderer Enter_Cicrle1, Enter_Cicrle2;
 	public bool isWarp;
 	[HideInInspector]public bool _resp;
@@ -18,7 +18,7 @@ public class Warp_Room_stealing : MonoBehaviour
 	void Start () 
 	{
 		Point1 = gameObject.transform;
-		a = Camera.main.GetComponent<UI_element>().anim_image_warp;
+		anim_image_warp = Camera.main.GetComponent<UI_element>().anim_image_warp;
 		Enter_Cicrle1  = transform.GetChild(0).GetComponent<MeshRenderer>();
 
 	}
@@ -47,7 +47,7 @@ public class Warp_Room_stealing : MonoBehaviour
 				StopCoroutine("Warp_in_time");
 				StartCoroutine("Warp_in_time",0.3f);
 
-				a.Play("Locate");
+				anim_image_warp.Play("Locate");
 
 			}
 
