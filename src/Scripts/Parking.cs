@@ -72,7 +72,7 @@ public class Parking{
 				isWork=true;
 			}
 		}else{
-			image_parking.fillAmount=Mathf.Lerp(image_parking.fillAmount,1f/(float)raycastPoint.Length*hit_count,Time.deltaTime*2f);
+			image_parking.fillAmount=Mathf.Lerp(image_parking.fillAmount,1f/raycastPoint.Length*hit_count,Time.deltaTime*2f);
 			text_hold.text=((int)(image_parking.fillAmount*100f)).ToString()+" %";
 			anim.Play("Null");
 			if(!parking.activeSelf){

@@ -111,7 +111,7 @@ public class garage : MonoBehaviour {
 		
 		scr_DriveVehicle.CanDrive(true);
 		CarComponents carComponents = temp_inst.GetComponent<CarComponents>();
-				if ((bool) carComponents) {
+				if (carComponents) {
 				scr_UI_element.skidmarks.Take_vehicle(temp_inst);
 				Destroy(scr_UI_element.player_vehicles[1]);
 				scr_UI_element.player_vehicles[1] = temp_inst;
@@ -119,7 +119,7 @@ public class garage : MonoBehaviour {
 			}
 			else {
 				BikeComponents bikeComponents = temp_inst.GetComponent<BikeComponents>();
-				if ((bool) bikeComponents) {
+				if (bikeComponents) {
 					scr_UI_element.player_vehicles[1].SetActive(false);
 					Destroy(scr_UI_element.player_vehicles[0]);
 					scr_UI_element.player_vehicles[0] = temp_inst;

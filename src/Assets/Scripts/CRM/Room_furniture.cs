@@ -33,7 +33,7 @@ public class Room_furniture : MonoBehaviour
 		if (temp_mat) {
 			if (type != Type_apartment.Set_obj) {
 				ray_box_mesh.GetComponent<BoxCollider> ().enabled = false;    //дезактивировали бокс кассет
-				if ((bool)deactive_objects) {
+				if (deactive_objects) {
 					deactive_objects.SetActive (true);                      //активировали предметы которые мы ускользаем с квартирки
 				}
 			}
@@ -44,7 +44,7 @@ public class Room_furniture : MonoBehaviour
 			if (type != Type_apartment.Set_obj) {
 				ray_box_mesh.enabled = false;                    //дезактивировали бокс меш
 				ray_box_mesh.GetComponent<BoxCollider> ().enabled = true;    //активировали бокс кассет
-				if ((bool)deactive_objects) {
+				if (deactive_objects) {
 					deactive_objects.SetActive (false);                      //деактивировали предметы которые мы ускользаем с квартирки
 				}
 			}
@@ -62,12 +62,12 @@ public class Room_furniture : MonoBehaviour
 	public void Enable_anim()                               //включаем анимацию и анимацию эффектов
 	{
 		var m_anim = GetComponent<Animation> ();
-		if ((bool)m_anim) {
+		if (m_anim) {
 			m_anim.enabled = true;                                //активируем анимацию
 			m_anim.Play ("Add_animation");                //и запускаем ее
 		}
 		var m_source = GetComponent<AudioSource> ();
-		if ((bool)m_source) {
+		if (m_source) {
 			m_source.Play ();
 		}
 	}
@@ -109,7 +109,7 @@ public class Room_furniture : MonoBehaviour
 	public void Destroy_me() {
 		Take_material (null);           		   //вернем родной материал
 		var m_anim = GetComponent<Animation> ();
-		if ((bool)m_anim) {
+		if (m_anim) {
 			m_anim.enabled = true;                                //активируем анимацию
 
 			m_anim.Play ("Sell_animation");                             //и запускаем ее
