@@ -44,11 +44,9 @@ public class AngarCamera : MonoBehaviour
 
 
 			if(touchDeltaPosition.x > 0){
-				float x_rot = Mathf.Abs(touchDeltaPosition.x);
 				touchDeltaPosition.x -=  Time.deltaTime * 5f;
 			}
 			if(touchDeltaPosition.x < 0){
-				float x_rot = Mathf.Abs(touchDeltaPosition.x);
 				touchDeltaPosition.x +=  Time.deltaTime * 5f;
 			}
 			touchDeltaPosition.y = 0;
