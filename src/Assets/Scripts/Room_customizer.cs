@@ -140,9 +140,9 @@ if (target) //Если мы взяли объект
     if (isMoved) //Если мы двигаем вещь
         {
             Vector3 temp_vec = Camera.main.ScreenPointToRay(Input.mousePosition).origin;
-            Vector3 sdf = new Vector3();
-            sdf.x = target_pos_old.x + (temp_vec.x - mouse_pos_old.x) * 133;
-            sdf.y = target_pos_old.y;
+            Vector3 move_pos = new Vector3();
+            move_pos.x = target_pos_old.x + (temp_vec.x - mouse_pos_old.x) * 133;
+            move_pos.y = target_pos_old.y;
             RaycastHit hits;
             
             if (isEnable_raycast_place && Physics.Raycast(tar_box_cast.position + Vector3.up * 8, Vector3.down, out hits, 100, temp_layer_mask)) //Пускаем луч
@@ -155,7 +155,7 @@ if (target) //Если мы взяли объект
                         {
                             if (scrr.type == Room_furniture.Type_apartment.apartment_set)
                             {
-                                sdf.y = hits.point.y;
+                                move_pos.y = hits.point.y;
                                 image_apply.color = new Color(image_apply.color.r, image_apply.color.g, image_apply.color.b, 0.509f);
                                 isCanPlace = true;
                             }
@@ -168,15 +168,15 @@ if (target) //Если мы взяли объект
                     }
                    else
                     {
-                        sdf.y = hits.point.y; 
+                        move_pos.y = hits.point.y; 
                         image_apply.color = new Color(image_apply.color.r, image_apply.color.g, image_apply.color.b, 0.509f);
                         isCanPlace = true;
                     }
             }
 
-            sdf.z = target_pos_old.z + (temp_vec.z - mouse_pos_old.z) * 133;
+            move_pos.z = target_pos_old.z + (temp_vec.z - mouse_pos_old.z) * 133;
 
-            target.position = sdf; //Двигаем объект
+            target.position = move_pos; //Двигаем объект
         }
 
 
@@ -191,18 +191,18 @@ if (target) //Если мы взяли объект
 
 if (isEnable_raycast_place)
 {
-    RaycastHit hitdfg;
+    RaycastHit hit_under;
 
-	Vector3 sdfsdf = new Vector3();
-	sdfsdf.x = target.position.x;
-	sdfsdf.y = target.position.y;
-	sdfsdf.z = target.position.z;
+	Vector3 place_pos = new Vector3();
+	place_pos.x = target.position.x;
+	place_pos.y = target.position.y;
+	place_pos.z = target.position.z;
 
-    if (Physics.BoxCast(tar_box_cast.position + Vector3.up * 8, half_box, Vector3.down, out hitdfg, target.rotation, 100, temp_layer_mask)) //Пускаем луч по прямоугольнику
+    if (Physics.BoxCast(tar_box_cast.position + Vector3.up * 8, half_box, Vector3.down, out hit_under, target.rotation, 100, temp_layer_mask)) //Пускаем луч по прямоугольнику
     {
-        if (hitdfg.collider.gameObject.layer == 13) //Стоим на мебели
+        if (hit_under.collider.gameObject.layer == 13) //Стоим на мебели
         {
-            Room_furniture scrr = hitdfg.collider.transform.parent.GetComponent<Room_furniture>();
+            Room_furniture scrr = hit_under.collider.transform.parent.GetComponent<Room_furniture>();
                 if (scrr)
                 {
                     if (scrr.type == Room_furniture.Type_apartment.apartment_set)
@@ -211,7 +211,7 @@ if (isEnable_raycast_place)
                         target_color.g = 1;
 
 
-                            sdfsdf.y = hitdfg.point.y;
+                            place_pos.y = hit_under.point.y;
 
                         image_apply.color = new Color(image_apply.color.r, image_apply.color.g, image_apply.color.b, 0.509f);
                         isCanPlace = true;
@@ -221,19 +221,19 @@ if (isEnable_raycast_place)
                         target_color.r = 1;
                         target_color.g = 0;
 
-                        sdfsdf.y =  hitdfg.point.y;
+                        place_pos.y =  hit_under.point.y;
 
                         image_apply.color = new Color(image_apply.color.r, image_apply.color.g, image_apply.color.b, 0.05f);
                         isCanPlace = false;
                     }
                 }
             }
-            else if (hitdfg.collider.name == "Place_flor") //Стоим на полу
+            else if (hit_under.collider.name == "Place_flor") //Стоим на полу
             {
                 target_color.r = 0;
                 target_color.g = 1;
 
-                        sdfsdf.y =  hitdfg.point.y;
+                        place_pos.y =  hit_under.point.y;
 
                 image_apply.color = new Color(image_apply.color.r, image_apply.color.g, image_apply.color.b, 0.509f);
                 isCanPlace = true;
@@ -256,7 +256,7 @@ if (isEnable_raycast_place)
                     isCanPlace = false;
 		}
 
-		target.position = sdfsdf;
+		target.position = place_pos;
 	
 }
 else //Если не выбрали залу
@@ -325,8 +325,8 @@ else //Если не выбрали залу
 }
 
 
-    Vector3 pzdc = Camera.main.WorldToScreenPoint(tar_box_cast.transform.position);
-    panel_butttons.position = new Vector2(pzdc.x, pzdc.y); //Двигаем панель управления предметом за ним
+    Vector3 screen_pos = Camera.main.WorldToScreenPoint(tar_box_cast.transform.position);
+    panel_butttons.position = new Vector2(screen_pos.x, screen_pos.y); //Двигаем панель управления предметом за ним
 
         target_color.b = 0;
 
@@ -483,8 +483,8 @@ void Get_sources()
     tar_box_cast = scr_Room_furniture.ray_box_mesh.transform; //Получаем куб для ригидбоди, чтоб проевряет
     half_box = tar_box_cast.localScale / 2; //Делк на 2, да! ) !!!
     panel_butttons.gameObject.SetActive(true); //Активируем панель с кнопками управления предметом
-    Vector3 pzdc = Camera.main.WorldToScreenPoint(tar_box_cast.transform.position);
-    panel_butttons.position = new Vector2(pzdc.x, pzdc.y + 0); //Двигаем панель управления предметом за ним
+    Vector3 screen_pos = Camera.main.WorldToScreenPoint(tar_box_cast.transform.position);
+    panel_butttons.position = new Vector2(screen_pos.x, screen_pos.y + 0); //Двигаем панель управления предметом за ним
     target_pos_start = target.position; //Сохраняем по старой позиции
     target_rot_start = target.rotation; //Сохраняем по старой позиции
 }
@@ -554,17 +554,17 @@ public void Buton_events(int id_event)
         target.localPosition = temp_pos; //Устанавливаем объект в исходную позицию
 if (isEnable_raycast_place)
 {
-        RaycastHit hitdfg;
+        RaycastHit hit_under;
 
-        if (Physics.Raycast(scr_Room_furniture.box_collider.transform.position + Vector3.up * 8, Vector3.down, out hitdfg)) //Пускаем луч по прямоугольнику
+        if (Physics.Raycast(scr_Room_furniture.box_collider.transform.position + Vector3.up * 8, Vector3.down, out hit_under)) //Пускаем луч по прямоугольнику
         {
-                temp_pos.y = target.parent.InverseTransformPoint(hitdfg.point).y;
+                temp_pos.y = target.parent.InverseTransformPoint(hit_under.point).y;
 
                 target.localPosition = temp_pos; //Устанавливаем объект в исходную позицию
 
-                if (hitdfg.collider.gameObject.layer == 13) //Стоим на обжекте
+                if (hit_under.collider.gameObject.layer == 13) //Стоим на обжекте
                 {
-                    Room_furniture scrr = hitdfg.collider.transform.parent.GetComponent<Room_furniture>();
+                    Room_furniture scrr = hit_under.collider.transform.parent.GetComponent<Room_furniture>();
                     if (scrr)
                     {
                         scrr.Add_set_obj(scr_Room_furniture); //Добавляем маленький объект к куда то сбоку!
@@ -835,7 +835,7 @@ private void LoadAll()
 
     if (t_large > 0 | t_little > 0) 
     {
-     Room_furniture hfg;
+     Room_furniture furniture;
 
      int rot_int = 0;
 
@@ -857,16 +857,16 @@ private void LoadAll()
      furn_pos.z = int.Parse(temp_Arr[1]);
      rot_int = int.Parse(temp_Arr[2]) * 90;
 
-     hfg = (Instantiate(Resources.Load("Prefabs/Room_customization/" + temp_Arr[3])) as GameObject).GetComponent<Room_furniture>();
-     hfg.cost = int.Parse(temp_Arr[4]);
-     hfg.Set_new_material(Resources.Load("Prefabs/Room_customization/Materials/" + temp_Arr[5], typeof(Material)) as Material);
+     furniture = (Instantiate(Resources.Load("Prefabs/Room_customization/" + temp_Arr[3])) as GameObject).GetComponent<Room_furniture>();
+     furniture.cost = int.Parse(temp_Arr[4]);
+     furniture.Set_new_material(Resources.Load("Prefabs/Room_customization/Materials/" + temp_Arr[5], typeof(Material)) as Material);
 
-     l_room_furniture_large.Add(hfg);
+     l_room_furniture_large.Add(furniture);
 
-     hfg.transform.parent = rooms[hfg.type_room.GetHashCode() - 1].transform;
-     hfg.transform.localPosition = furn_pos;
-     hfg.transform.localRotation = Quaternion.Euler(0, rot_int, 0);
-     hfg.isBuyed = true;
+     furniture.transform.parent = rooms[furniture.type_room.GetHashCode() - 1].transform;
+     furniture.transform.localPosition = furn_pos;
+     furniture.transform.localRotation = Quaternion.Euler(0, rot_int, 0);
+     furniture.isBuyed = true;
 }
 
      for (int i = 0; i < t_little; i++)
@@ -882,33 +882,33 @@ private void LoadAll()
      furn_pos.z = int.Parse(temp_Arr[1]);
      rot_int = int.Parse(temp_Arr[2]) * 90;
 
-     hfg = (Instantiate(Resources.Load("Prefabs/Room_customization/" + temp_Arr[3])) as GameObject).GetComponent<Room_furniture>();
-     hfg.cost = int.Parse(temp_Arr[4]);
-     hfg.Set_new_material(Resources.Load("Prefabs/Room_customization/Materials/" + temp_Arr[5], typeof(Material)) as Material);
+     furniture = (Instantiate(Resources.Load("Prefabs/Room_customization/" + temp_Arr[3])) as GameObject).GetComponent<Room_furniture>();
+     furniture.cost = int.Parse(temp_Arr[4]);
+     furniture.Set_new_material(Resources.Load("Prefabs/Room_customization/Materials/" + temp_Arr[5], typeof(Material)) as Material);
 
-     l_room_furniture_little.Add(hfg);
+     l_room_furniture_little.Add(furniture);
 
-     if (hfg.type_room == Type_apartment_room.bedroom) hfg.transform.parent = rooms[0].transform;
+     if (furniture.type_room == Type_apartment_room.bedroom) furniture.transform.parent = rooms[0].transform;
 
-     hfg.transform.parent = rooms[hfg.type_room.GetHashCode() - 1].transform;
-     hfg.transform.localPosition = furn_pos;
-     hfg.transform.localRotation = Quaternion.Euler(0, rot_int, 0);
-     hfg.isBuyed = true;
+     furniture.transform.parent = rooms[furniture.type_room.GetHashCode() - 1].transform;
+     furniture.transform.localPosition = furn_pos;
+     furniture.transform.localRotation = Quaternion.Euler(0, rot_int, 0);
+     furniture.isBuyed = true;
 
-     RaycastHit hitdfg;
+     RaycastHit hit_under;
 
-        if (Physics.Raycast(hfg.box_collider.transform.position + Vector3.up * 8, Vector3.down, out hitdfg)) //Пускаем луч по прямоугольнику
+        if (Physics.Raycast(furniture.box_collider.transform.position + Vector3.up * 8, Vector3.down, out hit_under)) //Пускаем луч по прямоугольнику
         {
-                if (hitdfg.collider.gameObject.layer == 13) //Стоим на обжекте
+                if (hit_under.collider.gameObject.layer == 13) //Стоим на обжекте
                 {
-                    Room_furniture scrr = hitdfg.collider.transform.parent.GetComponent<Room_furniture>();
+                    Room_furniture scrr = hit_under.collider.transform.parent.GetComponent<Room_furniture>();
                     if (scrr)
                     {
-                        furn_pos.y = hfg.transform.parent.InverseTransformPoint(hitdfg.point).y;
+                        furn_pos.y = furniture.transform.parent.InverseTransformPoint(hit_under.point).y;
 
-                        hfg.transform.localPosition = furn_pos;
+                        furniture.transform.localPosition = furn_pos;
 
-                        scrr.Add_set_obj(hfg); //Добавляем маленький объект к куда то сбоку!
+                        scrr.Add_set_obj(furniture); //Добавляем маленький объект к куда то сбоку!
                     }
                 }
         }
@@ -924,10 +924,10 @@ private string Convert_pos_to_string(Vector3 t_conv_pos)
     int data = (int)(target.localRotation.eulerAngles.y / 90);
 
 
-     Room_furniture hfg = target.GetComponent<Room_furniture>(); //Скрипт по материалу    
+     Room_furniture furniture = target.GetComponent<Room_furniture>(); //Скрипт по материалу    
     
-return _Pos.x + "/" + _Pos.z + "/" + data + "/" + (target.name).Remove(target.name.Length - 7) + "/" + hfg.cost 
-    + "/" + hfg.my_material.name.Replace(" (Instance)", string.Empty);
+return _Pos.x + "/" + _Pos.z + "/" + data + "/" + (target.name).Remove(target.name.Length - 7) + "/" + furniture.cost 
+    + "/" + furniture.my_material.name.Replace(" (Instance)", string.Empty);
 }
 
 public float angleBetweenPoints(Vector2 position1, Vector2 position2) {
