@@ -1,5 +1,4 @@
 using UnityEngine;
-using iTween_Samples;
 using UnityEngine.UI;
 
 public class Police_victim : MonoBehaviour
