@@ -114,7 +114,7 @@ public class PedestrianController : MonoBehaviour
 			my_transform.GetComponent<CapsuleCollider>().enabled=false;
 			body.isKinematic=true;
 			yield return new WaitForSeconds(10f);
-			GameObject temp_loot=Instantiate(loot,my_transform.position,my_transform.rotation)as GameObject;
+			Instantiate(loot,my_transform.position,my_transform.rotation);
 			my_transform.GetComponent<CapsuleCollider>().enabled=true;
 			my_transform.position=resp.position;
 			my_transform.rotation=Quaternion.Euler(0f,0f,0f);

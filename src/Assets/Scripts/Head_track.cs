@@ -90,7 +90,7 @@ public class Head_track : MonoBehaviour
 				target = null;
 			}
 		}
-		if ((bool)target)
+		if (target)
 		{
 			anim.SetLookAtWeight(look_weight);
 			anim.SetLookAtPosition(target.position);

@@ -8,11 +8,11 @@ public class Pedestrian_loder : MonoBehaviour
 
 	private void OnBecameVisible()
 	{
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.enabled = false;
 		}
-		if ((bool)scr_Look_at)
+		if (scr_Look_at)
 		{
 			scr_Look_at.enabled = true;
 		}
@@ -20,11 +20,11 @@ public class Pedestrian_loder : MonoBehaviour
 
 	private void OnBecameInvisible()
 	{
-		if ((bool)anim)
+		if (anim)
 		{
 			anim.enabled = true;
 		}
-		if ((bool)scr_Look_at)
+		if (scr_Look_at)
 		{
 			scr_Look_at.enabled = false;
 		}

@@ -27,7 +27,7 @@ public class Player_body : MonoBehaviour
 			id_mats[i] = PlayerPrefs.GetInt("id_body" + i);
 			mats[i] = (Resources.Load("Materials/male_" + id_mats[i]) as Material);
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			UnityEngine.Object.Destroy(temp_cap);
 		}
@@ -35,7 +35,7 @@ public class Player_body : MonoBehaviour
 		{
 			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/" + PlayerPrefs.GetString("id_header")), pos_Head.position, pos_Head.rotation, pos_Head) as GameObject);
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			temp_cap.layer = 11;
 			for (int j = 0; j < temp_cap.transform.childCount; j++)
@@ -57,7 +57,7 @@ public class Player_body : MonoBehaviour
 
 	public void Clothe_caps(int id_type, int id_cap)
 	{
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			UnityEngine.Object.Destroy(temp_cap);
 		}
@@ -69,7 +69,7 @@ public class Player_body : MonoBehaviour
 		{
 			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/Hat_" + id_cap), pos_Head) as GameObject);
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			temp_cap.layer = 11;
 			for (int i = 0; i < temp_cap.transform.childCount; i++)

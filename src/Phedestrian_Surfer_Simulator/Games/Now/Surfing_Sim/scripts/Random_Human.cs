@@ -110,12 +110,12 @@ public class Random_Human : MonoBehaviour
                     if (Random.Range(0, 2) == 1)                                                     //50% is with hat
                     {
                         temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Cap_" + Random.Range(0, 4)), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
                     }
                     else                                                                             //50% is human
                     {
                         temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Hat_" + Random.Range(0, 3)), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
                     }
                 }
                 skin.material = (Material)Resources.Load("Materials/male_" + Random.Range(0, 6));
@@ -126,7 +126,7 @@ public class Random_Human : MonoBehaviour
                 {
                     skin.material = (Material)Resources.Load("Materials/male_6");
                     temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Hat_3"), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
                 }
                 else
                 {
@@ -134,7 +134,7 @@ public class Random_Human : MonoBehaviour
                     {
                         skin.material = (Material)Resources.Load("Materials/male_7");
                         temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Hat_4"), pos_Head.position, pos_Head.rotation,
-                            pos_Head) as GameObject;
+                            pos_Head);
                     }                    
                     else
                     {
@@ -190,12 +190,12 @@ public class Random_Human : MonoBehaviour
                 if (Random.Range(0, 2) == 1)                                                     //50% is with hat
                 {
                     temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Cap_" + Random.Range(0, 4)), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
                 }
                 else                                                                             //50% is human
                 {
                     temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Hat_" + Random.Range(0, 3)), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
                 }               
             }
             
@@ -236,7 +236,7 @@ public class Random_Human : MonoBehaviour
             Destroy(temp_hat);
         }
         temp_hat = Instantiate((GameObject)Resources.Load("Prefabs/Custimization/Hat_" + id_hat), pos_Head.position, pos_Head.rotation,
-                        pos_Head) as GameObject;
+                        pos_Head);
         skin.SetBlendShapeWeight(id_hair_keys[2], 100);
     }
 }
