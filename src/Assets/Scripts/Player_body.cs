@@ -25,15 +25,15 @@ public class Player_body : MonoBehaviour
 		for (int i = 0; i < 4; i++)
 		{
 			id_mats[i] = PlayerPrefs.GetInt("id_body" + i);
-			mats[i] = (Resources.Load("Materials/male_" + id_mats[i]) as Material);
+			mats[i] = Resources.Load("Materials/male_" + id_mats[i]) as Material;
 		}
 		if (temp_cap)
 		{
-			UnityEngine.Object.Destroy(temp_cap);
+			Destroy(temp_cap);
 		}
 		if (PlayerPrefs.GetString("id_header") != string.Empty)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/" + PlayerPrefs.GetString("id_header")), pos_Head.position, pos_Head.rotation, pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/" + PlayerPrefs.GetString("id_header")), pos_Head.position, pos_Head.rotation, pos_Head) as GameObject;
 		}
 		if (temp_cap)
 		{
@@ -50,7 +50,7 @@ public class Player_body : MonoBehaviour
 	public void Clothe(int id_body, int id_material)
 	{
 		id_mats[id_body] = id_material;
-		mats[id_body] = (Resources.Load("Materials/male_" + id_material) as Material);
+		mats[id_body] = Resources.Load("Materials/male_" + id_material) as Material;
 		mesh.materials = mats;
 		Resources.UnloadUnusedAssets();
 	}
@@ -59,15 +59,15 @@ public class Player_body : MonoBehaviour
 	{
 		if (temp_cap)
 		{
-			UnityEngine.Object.Destroy(temp_cap);
+			Destroy(temp_cap);
 		}
 		if (id_type == 0)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/Cap_" + id_cap), pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/Cap_" + id_cap), pos_Head) as GameObject;
 		}
 		if (id_type == 1)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/Hat_" + id_cap), pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/Hat_" + id_cap), pos_Head) as GameObject;
 		}
 		if (temp_cap)
 		{
@@ -91,7 +91,7 @@ public class Player_body : MonoBehaviour
 	public void Work_dress(int id_dress)
 	{
 		id_mats[1] = id_dress;
-		mats[1] = (Resources.Load("Materials/male_" + id_dress) as Material);
+		mats[1] = Resources.Load("Materials/male_" + id_dress) as Material;
 		mesh.materials = mats;
 		if (id_dress == 6)
 		{
