@@ -25,17 +25,17 @@ public class Player_body : MonoBehaviour
 		for (int i = 0; i < 4; i++)
 		{
 			id_mats[i] = PlayerPrefs.GetInt("id_body" + i);
-			mats[i] = (Resources.Load("Materials/male_" + id_mats[i]) as Material);
+			mats[i] = Resources.Load("Materials/male_" + id_mats[i]) as Material;
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
-			UnityEngine.Object.Destroy(temp_cap);
+			Destroy(temp_cap);
 		}
 		if (PlayerPrefs.GetString("id_header") != string.Empty)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/" + PlayerPrefs.GetString("id_header")), pos_Head.position, pos_Head.rotation, pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/" + PlayerPrefs.GetString("id_header")), pos_Head.position, pos_Head.rotation, pos_Head) as GameObject;
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			temp_cap.layer = 11;
 			for (int j = 0; j < temp_cap.transform.childCount; j++)
@@ -50,26 +50,26 @@ public class Player_body : MonoBehaviour
 	public void Clothe(int id_body, int id_material)
 	{
 		id_mats[id_body] = id_material;
-		mats[id_body] = (Resources.Load("Materials/male_" + id_material) as Material);
+		mats[id_body] = Resources.Load("Materials/male_" + id_material) as Material;
 		mesh.materials = mats;
 		Resources.UnloadUnusedAssets();
 	}
 
 	public void Clothe_caps(int id_type, int id_cap)
 	{
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
-			UnityEngine.Object.Destroy(temp_cap);
+			Destroy(temp_cap);
 		}
 		if (id_type == 0)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/Cap_" + id_cap), pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/Cap_" + id_cap), pos_Head) as GameObject;
 		}
 		if (id_type == 1)
 		{
-			temp_cap = (UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Custimization/Hat_" + id_cap), pos_Head) as GameObject);
+			temp_cap = Instantiate(Resources.Load("Prefabs/Custimization/Hat_" + id_cap), pos_Head) as GameObject;
 		}
-		if ((bool)temp_cap)
+		if (temp_cap)
 		{
 			temp_cap.layer = 11;
 			for (int i = 0; i < temp_cap.transform.childCount; i++)
@@ -91,7 +91,7 @@ public class Player_body : MonoBehaviour
 	public void Work_dress(int id_dress)
 	{
 		id_mats[1] = id_dress;
-		mats[1] = (Resources.Load("Materials/male_" + id_dress) as Material);
+		mats[1] = Resources.Load("Materials/male_" + id_dress) as Material;
 		mesh.materials = mats;
 		if (id_dress == 6)
 		{
