@@ -14,12 +14,12 @@ public class Pool : MonoBehaviour {
 				if(pool[i].prefab){
 					pool[i].objects=new System.Collections.Generic.List<GameObject>();
 					if(pool[i].count_in_pool==0){
-						pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+						pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity));
 						pool[i].objects[0].SetActive(false);
 						
 					}else{
 						for(int j=0;j<pool[i].count_in_pool;j++){
-							pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+							pool[i].objects.Add(Instantiate(pool[i].prefab,Vector3.zero,Quaternion.identity));
 							pool[i].objects[j].SetActive(false);
 						}
 					}
@@ -50,7 +50,7 @@ public class Pool : MonoBehaviour {
 			}else{
 				for(int i=0;i<pool[num].objects.Count;i++){
 					if(pool[num].objects[i]==null){
-						pool[num].objects[i]=Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity)as GameObject;
+						pool[num].objects[i]=Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity);
 						pool[num].objects[i].SetActive(false);
 					}
 					if(!pool[num].objects[i].activeSelf){
@@ -63,7 +63,7 @@ public class Pool : MonoBehaviour {
 				}
 			}
 			if(!isInstantChoice){
-				pool[num].objects.Add(Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity)as GameObject);
+				pool[num].objects.Add(Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity));
 				pool_num=pool[num].objects.Count-1;
 				Debug.Log("Instantiate object");
 			}

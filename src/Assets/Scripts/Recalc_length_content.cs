@@ -4,7 +4,7 @@ public class Recalc_length_content : MonoBehaviour
 {
 	void OnEnable () 
 	{
-		Recalculate_length_RectTransform(GetComponent<RectTransform>() as RectTransform);
+		Recalculate_length_RectTransform(GetComponent<RectTransform>());
 	}
 	
 	public void Recalculate_length_RectTransform(RectTransform rectTransform)

@@ -58,7 +58,7 @@ public class GameUI : MonoBehaviour {
         camera = Camera.main.transform;
         player = camera.GetComponent<PlayerCamera> ().target;
 
-		instPlayerIcon = Instantiate(mapUI.playerIcon, Vector3.zero, Quaternion.identity) as GameObject;
+		instPlayerIcon = Instantiate(mapUI.playerIcon, Vector3.zero, Quaternion.identity);
 
 
         mapUI.radar_helper = new GameObject().transform;

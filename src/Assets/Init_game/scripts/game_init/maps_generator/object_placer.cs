@@ -72,7 +72,7 @@ public class object_placer : MonoBehaviour
 	{
 		for (int i = 0; i < obj_place.Count; i++) {
 			for (int i2 = 1; i2 < obj_place [i].place.Count; i2++) {
-				obj_place [i].temp_obj [i2] = Instantiate (obj_place [i].target_obj, obj_place [i].target_obj.parent) as Transform;
+				obj_place [i].temp_obj [i2] = Instantiate (obj_place [i].target_obj, obj_place [i].target_obj.parent);
 
 				obj_place [i].target_obj.localPosition = obj_place [i].place [i2].position;
 				obj_place [i].target_obj.localRotation = obj_place [i].place [i2].rotation;
