@@ -201,26 +201,26 @@ public class UI_element : MonoBehaviour
             {
                 if (time_world_h <= 12)
                 {
-                    dir_Light.intensity = Mathf.Lerp(0.9f, 0.0f, 1.0f - ((float)time_world_h / 12f));
-                    RenderSettings.ambientSkyColor = Color.Lerp(color_day, color_night, 1.0f - ((float)time_world_h / 12f));
+                    dir_Light.intensity = Mathf.Lerp(0.9f, 0.0f, 1.0f - (time_world_h / 12f));
+                    RenderSettings.ambientSkyColor = Color.Lerp(color_day, color_night, 1.0f - (time_world_h / 12f));
                 }
                 else
                 {
-                    dir_Light.intensity = Mathf.Lerp(0.0f, 0.9f, 2.0f - ((float)time_world_h / 12f));
-                    RenderSettings.ambientSkyColor = Color.Lerp(color_night, color_day, 2.0f - ((float)time_world_h / 12f));
+                    dir_Light.intensity = Mathf.Lerp(0.0f, 0.9f, 2.0f - (time_world_h / 12f));
+                    RenderSettings.ambientSkyColor = Color.Lerp(color_night, color_day, 2.0f - (time_world_h / 12f));
                 }
             }
             else
             {
                 if (time_world_h <= 12)
                 {
-                    temp_dir_intens = Mathf.Lerp(0.9f, 0.0f, 1.0f - ((float)time_world_h / 12f));
-                    temp_day_color = Color.Lerp(color_day, color_night, 1.0f - ((float)time_world_h / 12f));
+                    temp_dir_intens = Mathf.Lerp(0.9f, 0.0f, 1.0f - (time_world_h / 12f));
+                    temp_day_color = Color.Lerp(color_day, color_night, 1.0f - (time_world_h / 12f));
                 }
                 else
                 {
-                    temp_dir_intens = Mathf.Lerp(0.0f, 0.9f, 2.0f - ((float)time_world_h / 12f));
-                    temp_day_color = Color.Lerp(color_night, color_day, 2.0f - ((float)time_world_h / 12f));
+                    temp_dir_intens = Mathf.Lerp(0.0f, 0.9f, 2.0f - (time_world_h / 12f));
+                    temp_day_color = Color.Lerp(color_night, color_day, 2.0f - (time_world_h / 12f));
                 }
             }
 
@@ -228,12 +228,12 @@ public class UI_element : MonoBehaviour
             if (time_world_h <= 12)
             {    // Меняем соотношение отражения в материалах
                 for (int i = 0; i < materials_day_time.Length; i++)
-                    materials_day_time[i].SetColor("_ReflectColor", Color.Lerp(color_material_day_time[0], color_material_day_time[1], 1.0f - ((float)time_world_h / 12f)));
+                    materials_day_time[i].SetColor("_ReflectColor", Color.Lerp(color_material_day_time[0], color_material_day_time[1], 1.0f - (time_world_h / 12f)));
             }
             else
             {   // Меняем соотношение отражения в материалах
                 for (int i = 0; i < materials_day_time.Length; i++)
-                    materials_day_time[i].SetColor("_ReflectColor", Color.Lerp(color_material_day_time[1], color_material_day_time[0], 2.0f - ((float)time_world_h / 12f)));
+                    materials_day_time[i].SetColor("_ReflectColor", Color.Lerp(color_material_day_time[1], color_material_day_time[0], 2.0f - (time_world_h / 12f)));
             }
 
             // Меняем небо с 07:00 до 20:00

@@ -142,12 +142,12 @@ public class GameUI : MonoBehaviour {
 	{
 		vehicleControl = Camera.main.GetComponent<VehicleCamera>().target.GetComponent<VehicleControl>();
 		bikeControl = Camera.main.GetComponent<VehicleCamera>().target.GetComponent<BikeControl>(); 
-		currentGear = (bool)vehicleControl ? vehicleControl.currentGear : bikeControl.currentGear;
-		neutralGear = (bool)vehicleControl ? vehicleControl.neutralGear : bikeControl.neutralGear;
-		vehicleSpeed = (bool)vehicleControl ? vehicleControl.vehicleSpeed : bikeControl.vehicleSpeed;
-		automaticGear = (bool)vehicleControl ? vehicleControl.automaticGear : bikeControl.automaticGear;
-		motorRPM = (bool)vehicleControl ? vehicleControl.motorRPM : bikeControl.motorRPM;
-		powerShift = (bool)vehicleControl ? vehicleControl.powerShift : bikeControl.powerShift;
+		currentGear = vehicleControl ? vehicleControl.currentGear : bikeControl.currentGear;
+		neutralGear = vehicleControl ? vehicleControl.neutralGear : bikeControl.neutralGear;
+		vehicleSpeed = vehicleControl ? vehicleControl.vehicleSpeed : bikeControl.vehicleSpeed;
+		automaticGear = vehicleControl ? vehicleControl.automaticGear : bikeControl.automaticGear;
+		motorRPM = vehicleControl ? vehicleControl.motorRPM : bikeControl.motorRPM;
+		powerShift = vehicleControl ? vehicleControl.powerShift : bikeControl.powerShift;
 
 		if(!panels.tachometer.activeSelf) panels.tachometer.SetActive(true);
 
@@ -694,8 +694,8 @@ public class GameUI : MonoBehaviour {
 			isVehicleCamera = false;
 		}
 
-		if((bool)panels.playerControl) panels.playerControl.SetActive(!active);
-		if((bool)panels.vehicleControl) panels.vehicleControl.SetActive(!active);
+		if(panels.playerControl) panels.playerControl.SetActive(!active);
+		if(panels.vehicleControl) panels.vehicleControl.SetActive(!active);
 
 
 		if(active) {
