@@ -31,48 +31,48 @@ public class Pool : MonoBehaviour {
 	}
 	public GameObject Instantiate_obj (string name_prefab) {
 		bool isInstantChoice=false;
-		int num=-1;
-		int pool_num=-1;
+		int id_pool=-1;
+		int id_object=-1;
 		for(int i=0;i<pool.Count;i++){
 			for(int j=0;j<pool[i].names.Length;j++){
 				if(pool[i].names[j]==name_prefab){
-					num=i;break;
+					id_pool=i;break;
 				}
-				if(num>=0){
+				if(id_pool>=0){
 					break;
 				}
 			}
 		}
-		if(num>=0){
-			if(pool[num].count_in_pool==0){
+		if(id_pool>=0){
+			if(pool[id_pool].count_in_pool==0){
 				isInstantChoice=true;
-				pool_num=0;
+				id_object=0;
 			}else{
-				for(int i=0;i<pool[num].objects.Count;i++){
-					if(pool[num].objects[i]==null){
-						pool[num].objects[i]=Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity);
-						pool[num].objects[i].SetActive(false);
+				for(int i=0;i<pool[id_pool].objects.Count;i++){
+					if(pool[id_pool].objects[i]==null){
+						pool[id_pool].objects[i]=Instantiate(pool[id_pool].prefab,Vector3.zero,Quaternion.identity);
+						pool[id_pool].objects[i].SetActive(false);
 					}
-					if(!pool[num].objects[i].activeSelf){
-						pool[num].objects[i].SetActive(true);
-						pool[num].objects[i].transform.position=Vector3.zero;
+					if(!pool[id_pool].objects[i].activeSelf){
+						pool[id_pool].objects[i].SetActive(true);
+						pool[id_pool].objects[i].transform.position=Vector3.zero;
 						isInstantChoice=true;
-						pool_num=i;
+						id_object=i;
 						break;
 					}
 				}
 			}
 			if(!isInstantChoice){
-				pool[num].objects.Add(Instantiate(pool[num].prefab,Vector3.zero,Quaternion.identity));
-				pool_num=pool[num].objects.Count-1;
+				pool[id_pool].objects.Add(Instantiate(pool[id_pool].prefab,Vector3.zero,Quaternion.identity));
+				id_object=pool[id_pool].objects.Count-1;
 				Debug.Log("Instantiate object");
 			}
 		}
-		if(num==-1){
+		if(id_pool==-1){
 			Debug.LogError("Please enter pool for this object '"+name_prefab+"' in "+gameObject.name+"/Pool scr/pool");
 			return null;
 		}
-		return pool[num].objects[pool_num];
+		return pool[id_pool].objects[id_object];
 	}
 }
 [System.Serializable]
