@@ -559,90 +559,90 @@ public class GameUI : MonoBehaviour {
 
     public bool Check_work_demands(int id_work_check)
     {
-        int tempValue = 0;
+        int missing_demands = 0;
 
         if (phone_work_info_elements[id_work_check].lvl_demands.Length > phone_work_info_elements[id_work_check].cur_lvl)
         {
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_char && PlayerPrefs.GetFloat(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_char) * 100 < phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].f_need_char)
             {
-                tempValue+=1;
+                missing_demands+=1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_char2 && PlayerPrefs.GetFloat(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_char2) * 100 < phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].f_need_char2)
             {
-                tempValue+= 1;
+                missing_demands+= 1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_licence && PlayerPrefs.GetInt(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_licencies) != 3)
             {
-                tempValue += 1;
+                missing_demands += 1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_work_lvl && PlayerPrefs.GetInt(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_work) < phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].need_work_lvl)
             {
-                tempValue += 1;
+                missing_demands += 1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_vehicle && PlayerPrefs.GetInt("buy_car") != 1)
             {
-                tempValue += 1;
+                missing_demands += 1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_clothes && PlayerPrefs.GetInt(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_clothes) != 1)
             {
-                tempValue += 1;
+                missing_demands += 1;
             }
 
             if (phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].b_clothes2 && PlayerPrefs.GetInt(phone_work_info_elements[id_work_check].lvl_demands[phone_work_info_elements[id_work_check].cur_lvl].pPrefs_key_clothes2) != 1)
             {
-                tempValue += 1;
+                missing_demands += 1;
             }
         }
 
-        return (tempValue > 0) ? true : false;
+        return (missing_demands > 0) ? true : false;
     }
 
 
     public void Take_message_phone_work(string id_name)
     {
-        int id_tempValue = 0;
-        int add_exp_tempValue = 0;
+        int id_work = 0;
+        int add_exp = 0;
 
-        int.TryParse(id_name.Remove(2, id_name.Length - 2), out id_tempValue);
-        int.TryParse(id_name.Remove(0, id_name.Length - 3), out add_exp_tempValue);
+        int.TryParse(id_name.Remove(2, id_name.Length - 2), out id_work);
+        int.TryParse(id_name.Remove(0, id_name.Length - 3), out add_exp);
 
-        Debug.Log("id_work = " + id_tempValue);
-        Debug.Log("add_exp = " + add_exp_tempValue);
+        Debug.Log("id_work = " + id_work);
+        Debug.Log("add_exp = " + add_exp);
 
-        phone_work_info_elements[id_tempValue].cur_lvl = PlayerPrefs.GetInt(phone_work_info_elements[id_tempValue].pprefs_key_job + "lvl");
+        phone_work_info_elements[id_work].cur_lvl = PlayerPrefs.GetInt(phone_work_info_elements[id_work].pprefs_key_job + "lvl");
 
-        float cur_exp = PlayerPrefs.GetFloat(phone_work_info_elements[id_tempValue].pprefs_key_job + "exp") + add_exp_tempValue;
-        float rightExpForRiseLVL = phone_work_info_elements[id_tempValue].experiense_start;
-        for (int i = 0; i < phone_work_info_elements[id_tempValue].cur_lvl; i++)
+        float cur_exp = PlayerPrefs.GetFloat(phone_work_info_elements[id_work].pprefs_key_job + "exp") + add_exp;
+        float rightExpForRiseLVL = phone_work_info_elements[id_work].experiense_start;
+        for (int i = 0; i < phone_work_info_elements[id_work].cur_lvl; i++)
         {
-            rightExpForRiseLVL *= phone_work_info_elements[id_tempValue].experiense_multipler;
+            rightExpForRiseLVL *= phone_work_info_elements[id_work].experiense_multipler;
         }
 
         if (cur_exp >= rightExpForRiseLVL)
         {
-            if (!Check_work_demands(id_tempValue))
+            if (!Check_work_demands(id_work))
             {
                 {
-                    phone_work_info_elements[id_tempValue].cur_lvl += 1;
-                    PlayerPrefs.SetInt(phone_work_info_elements[id_tempValue].pprefs_key_job + "lvl", phone_work_info_elements[id_tempValue].cur_lvl);
-                    PlayerPrefs.SetFloat(phone_work_info_elements[id_tempValue].pprefs_key_job + "exp", cur_exp - rightExpForRiseLVL);
+                    phone_work_info_elements[id_work].cur_lvl += 1;
+                    PlayerPrefs.SetInt(phone_work_info_elements[id_work].pprefs_key_job + "lvl", phone_work_info_elements[id_work].cur_lvl);
+                    PlayerPrefs.SetFloat(phone_work_info_elements[id_work].pprefs_key_job + "exp", cur_exp - rightExpForRiseLVL);
 
-                    scr_UI_element.Congratulation(4, 0, id_tempValue);
+                    scr_UI_element.Congratulation(4, 0, id_work);
                 }
             }
             else
             {
-                PlayerPrefs.SetFloat(phone_work_info_elements[id_tempValue].pprefs_key_job + "exp", rightExpForRiseLVL - 1);
+                PlayerPrefs.SetFloat(phone_work_info_elements[id_work].pprefs_key_job + "exp", rightExpForRiseLVL - 1);
             }
         }
         else
         {
-            PlayerPrefs.SetFloat(phone_work_info_elements[id_tempValue].pprefs_key_job + "exp", cur_exp);
+            PlayerPrefs.SetFloat(phone_work_info_elements[id_work].pprefs_key_job + "exp", cur_exp);
         }
     }
 
