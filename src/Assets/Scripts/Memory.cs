@@ -10,8 +10,8 @@ public class Memory
 
     public static string[] Load(string pPrefs_key)
     {
-        string[] mystring = new string[] {Convert.ToChar('/').ToString()};
+        string[] separator = new string[] {"/"};
 
-    return    PlayerPrefs.GetString(pPrefs_key).Split(mystring, StringSplitOptions.None);
+    return    PlayerPrefs.GetString(pPrefs_key).Split(separator, StringSplitOptions.None);
     }
 }
