@@ -128,7 +128,7 @@ public class Garbage_car : MonoBehaviour
         //set anim timer panel
         anim_timer_panel.transform.SetParent(Camera.main.GetComponent<UI_element>().text_player_money.transform.parent);
         anim_timer_panel.transform.localScale = new Vector3(1, 1, 1);
-        anim_timer_panel.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(-145.0861f, -53.97824f); ;
+        anim_timer_panel.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(-145.0861f, -53.97824f);
         anim_timer_panel.gameObject.SetActive(true);
 
         anim_Exam_failed.transform.SetParent(Camera.main.GetComponent<UI_element>().text_player_money.transform.parent);
@@ -442,7 +442,7 @@ public class Garbage_car : MonoBehaviour
 
             for (int a = 0; a < garbage_work_point.Length; a++)
             {
-                if (garbage_work_point[a].parking_place.activeSelf && garbage_work_point[a].parking_place.activeSelf)
+                if (garbage_work_point[a].parking_place.activeSelf)
                 {
                     garbage_work_point[a].parking_place.SetActive(false);
                 }
@@ -505,7 +505,7 @@ public class Garbage_car : MonoBehaviour
             }
             PlayerPrefs.SetString("id_complete_aim","0102");
 
-            scr_UI_element.SendMessage("Take_message_phone_work", "010"+ (int)Mathf.Clamp((float)money * 0.08f, 10, 50));
+            scr_UI_element.SendMessage("Take_message_phone_work", "010"+ (int)Mathf.Clamp(money * 0.08f, 10, 50));
 
             cur_step = 100;
             Finish();
